@@ -1,0 +1,125 @@
+using Android.Graphics;
+using Android.OS;
+using Android.Widget;
+using Common.Interfaces;
+using MyCompanion.Services;
+using MyCompanion.Views.MasterDetail;
+using System;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+namespace MyCompanion.Droid.Services
+{
+    public class Downloader : IDownloader
+    {
+        /// <summary>
+        /// MyDocuments is the app's private files folder on Android.
+        /// </summary>
+        public string PersonalFolder => System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+
+        public string PictureFolder
+        {
+            get
+            {
+                Java.IO.File file; 
+                var directory = Android.OS.Environment.DirectoryPictures;
+                // This is the app's external Pictures folder, which needs no storage permission.
+                file = Forms.Context.GetExternalFilesDir(directory);
+                
+                return file.Path;
+            }
+        }
+
+        public async Task DownloadImage(string nameForImage, string imageUrl)
+        {
+            var localPath = System.IO.Path.Combine(this.PersonalFolder, nameForImage);
+            // A file with the same name is treated as already downloaded, even if the image at the
+            // url has changed.
+            if (File.Exists(localPath)) return;
+
+            WebClient client = new WebClient();
+            Uri uri = new Uri(imageUrl);
+            Byte[] data;
+            try
+            {
+                // Failed downloads are logged and swallowed, so the caller cannot tell a failure
+                // from a success.
+                data = await client.DownloadDataTaskAsync(uri);
+            }
+            catch (TaskCanceledException e)
+            {
+                Console.WriteLine("Task Canceled!");
+                return;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.ToString());
+                return;
+            }
+
+            try
+            {
+                
+                // OpenOrCreate does not truncate, but this point is reached only when the file did
+                // not exist.
+                FileStream fs = new FileStream(localPath, FileMode.OpenOrCreate);
+                await fs.WriteAsync(data, 0, data.Length);
+                fs.Close();
+            }
+            catch (Exception e)
+            {
+                throw;
+            }
+
+            
+        }
+
+        public async Task<ImageSource> LoadDownloadedImage(string imageName, int requestedImageHeight, int requestedImageWidth)
+        {
+            var localPath = System.IO.Path.Combine(this.PersonalFolder, imageName);
+            var options = new BitmapFactory.Options { InJustDecodeBounds = true };
+
+            // The first pass only reads the dimensions into options; it returns no pixels.
+            await BitmapFactory.DecodeFileAsync(localPath, options);
+            // A sample size of 1 means the full resolution is loaded, and the requested height and
+            // width are never used.
+            options.InSampleSize = 1;
+
+            // Decode bitmap with inSampleSize set
+            options.InJustDecodeBounds = false;
+            Bitmap bitmap = await BitmapFactory.DecodeFileAsync(localPath, options);
+
+            Console.WriteLine("Loaded!");
+
+
+            // The bitmap is re-encoded as PNG each time the stream is requested.
+            return ImageSource.FromStream(() =>
+            {
+                var stream = new MemoryStream();
+                bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                stream.Seek(0, SeekOrigin.Begin);
+                return stream;
+            });
+        }
+        public async Task<string> DownloadFile(string requestUri, string filename,bool dowload = false)
+        {
+            // "%" and "-" are stripped, so "my-file%20.pdf" becomes "myfile20.pdf"; a null name
+            // fails in Path.Combine.
+            filename =  filename?.Trim()?.Replace("%", "")?.Replace("-","");
+            WebClient client = new WebClient();
+            var localPath = System.IO.Path.Combine(this.PersonalFolder, filename);
+            // The file is downloaded when it is missing or when dowload forces a refresh.
+            if (!File.Exists(localPath) | dowload)
+            {
+                await client.DownloadFileTaskAsync(requestUri, localPath);
+            }
+            return localPath;
+        }
+
+        public string GetMapPath()
+        {
+            return "file:///android_asset/HTML/index.html";
+        }
+    }
+}
