@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using MyCompanion.DataBase;
-using MyCompanion.Common;
 using MyCompanion.DataBase.Controllers;
 using MyCompanion.DataBase.Models;
 using MyCompanion.Models;

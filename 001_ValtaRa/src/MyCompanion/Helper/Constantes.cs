@@ -6,7 +6,7 @@ namespace MyCompanion.Helper
     /// </summary>
     public static class Constantes
     {
-        public static string SiteServices = "https://services.example/";
+        public static string SiteServices = System.Environment.GetEnvironmentVariable("VALTARA_SERVICES") ?? "https://services.example/";
 
         public static string ServiceNews = $"{SiteServices}api/News";
 
@@ -62,7 +62,7 @@ namespace MyCompanion.Helper
 
         public static string DeleImage = $"{SiteServices}api/ImagesAsset/EraseImage";
 
-        public static string PostResetPassword = $"{SiteServices}/api/Account/ForgotPassword";
+        public static string PostResetPassword = $"{SiteServices}api/Account/ForgotPassword";
 
         /// <summary>
         /// Label text, not an address; WorkShop.Events returns it.

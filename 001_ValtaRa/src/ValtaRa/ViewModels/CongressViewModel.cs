@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Acr.UserDialogs;
 using Common.Interfaces;
-using ValtaRa.Common.Interfaces;
 using MyCompanion.DataBase.Controllers;
 using MyCompanion.DataBase.Models;
 using MyCompanion.Helper;

@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 using MyCompanion.Helper;
 using Newtonsoft.Json;
 using Prism.Navigation;
-using Prism.Services;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 

@@ -10,7 +10,6 @@ using MyCompanion.DataBase.Models;
 using Newtonsoft.Json;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Services;
-using Sharpnado.Presentation.Forms.RenderedViews;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using System;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using Prism.Services;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Threading;

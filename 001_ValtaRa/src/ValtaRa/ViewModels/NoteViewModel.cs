@@ -1,10 +1,7 @@
-using Common.Helper;
 using MyCompanion.DataBase.Controllers;
 using MyCompanion.DataBase.Models;
 using MyCompanion.Helper;
 using MyCompanion.Models;
-using MyCompanion.View.Fragments;
-using Prism.Common;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;

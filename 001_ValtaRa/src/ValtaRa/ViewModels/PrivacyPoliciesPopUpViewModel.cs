@@ -1,4 +1,3 @@
-using ValtaRa.Agents;
 using Prism.Navigation;
 using Xamarin.Forms;
 

@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Common;
 using Xamarin.Forms;
-using ValtaRa.Popup;
-using ValtaRa.Util;
 using ValtaRa.Views.Popup;
 using MyCompanion.DataBase;
 using MyCompanion.DataBase.Controllers;

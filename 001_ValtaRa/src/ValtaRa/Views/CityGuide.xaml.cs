@@ -60,7 +60,7 @@ namespace ValtaRa.Views
                      // reset below.
                      var data = await viewModel.GetDataWS<PlaceCityGuide>(string.Format("{0}{1}", Constantes.GetCityGuide, CongressController.Instance.ItemSelected.IdWS));
                      List<CustomPin> listCustomPin = new List<CustomPin>();
-                     var congress = await viewModel.GetDataWS<Congress>(string.Format("{0}{1}", Constantes.GetCongressLocation, CongressController.Instance?.ItemSelected?.IdWS));
+                     var congress = await viewModel.GetDataWS<MyCompanion.DataBase.Models.Congress>(string.Format("{0}{1}", Constantes.GetCongressLocation, CongressController.Instance?.ItemSelected?.IdWS));
                      var congressLocation = congress?.FirstOrDefault();
 
                      if (data != null)
@@ -95,7 +95,7 @@ namespace ValtaRa.Views
                          // map.
                          Device.BeginInvokeOnMainThread(() =>
                          {
-                             MapView.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(congressLocation.Latitud, congressLocation.Longitud), Distance.FromMiles(1)));
+                             MapView.MoveToRegion(MapSpan.FromCenterAndRadius(new Position((double)congressLocation.Latitud, (double)congressLocation.Longitud), Distance.FromMiles(1)));
                          });
                      }
                      // Pins are added to MapView.Pins after CustomPins is replaced; existing pins

@@ -1,6 +1,5 @@
 using ValtaRa.Helpers;
 using ValtaRa.Models;
-using ValtaRa.Repositories;
 using ValtaRa.ViewModels;
 using FFImageLoading.Forms;
 using Xamarin.Forms;

@@ -1,6 +1,3 @@
-using ValtaRa.DataRequest;
-using ValtaRa.DataServices;
-using ValtaRa.Language;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

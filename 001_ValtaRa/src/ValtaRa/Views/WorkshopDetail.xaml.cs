@@ -1,8 +1,6 @@
 using ValtaRa.Models;
 using ValtaRa.ViewModels;
 using Prism.Navigation;
-using Rg.Plugins.Popup.Extensions;
-using Sharpnado.Presentation.Forms.CustomViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

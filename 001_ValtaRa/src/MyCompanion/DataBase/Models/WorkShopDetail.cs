@@ -2,7 +2,7 @@ using System;
 using MyCompanion.Models;
 using SQLite;
 using Xamarin.Forms;
-using MyCompanion.Common;
+using Common;
 using MyCompanion.DataBase.Controllers;
 
 namespace MyCompanion.DataBase.Models

@@ -1,5 +1,4 @@
 using System;
-using ValtaRa.Controls;
 using ValtaRa.ViewModels;
 using ValtaRa.Views.Renders;
 using Plugin.Iconize;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Common.Extensions;
 using ValtaRa.ViewModels;
 using FFImageLoading.Forms;
 using MyCompanion.DataBase.Models;
@@ -29,7 +28,7 @@ namespace ValtaRa.Views.Renders
                 // Stream sources have no file path, so only file sources are matched by Directory
                 // combined with Url.
                 if (Source.GetType() == typeof(StreamImageSource))
-                    img = model.Images.FirstOrDefault(iu);
+                    img = model.Images.FirstOrDefault(c => c.Source == Source);
                 else
                     img = model.Images.FirstOrDefault(c => Path.Combine(c.Directory, c.Url) == ((FileImageSource)Source).File);
 

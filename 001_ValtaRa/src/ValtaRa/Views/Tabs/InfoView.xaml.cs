@@ -1,8 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ValtaRa.Resources;
-using ValtaRa.Services;
-using ValtaRa.Utils;
 
 namespace ValtaRa.Views.Tabs
 {

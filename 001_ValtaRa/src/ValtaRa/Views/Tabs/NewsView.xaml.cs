@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ValtaRa.Views.Tabs
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NewsView : ContentView
+    {
+        public NewsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
