@@ -10,6 +10,7 @@ using Java.Time;
 using Instant = Java.Time.Instant;
 using TimeZone = Android.Icu.Util.TimeZone;
 
+[assembly: Dependency(typeof(MyCompanion.Droid.CalendarEvent))]
 namespace MyCompanion.Droid
 {
     /// <summary>

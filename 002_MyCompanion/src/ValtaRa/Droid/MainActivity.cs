@@ -7,7 +7,6 @@ using Android.OS;
 using Prism;
 using Prism.Ioc;
 using Xamarin.Forms;
-using ValtaRa.Droid.DependencyImplementation;
 using Common.Interfaces;
 using FFImageLoading.Forms.Platform;
 using FFImageLoading.Config;
@@ -34,6 +33,7 @@ namespace ValtaRa.Droid
             // Forms must be initialised before the plugins and renderers below and before
             // LoadApplication.
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            Xamarin.FormsMaps.Init(this, savedInstanceState);
 
             Acr.UserDialogs.UserDialogs.Init(this);
 

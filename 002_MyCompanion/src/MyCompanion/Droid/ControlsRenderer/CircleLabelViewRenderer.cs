@@ -11,7 +11,9 @@ using MyCompanion.Droid;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using Resource = ValtaRa.Droid.Resource;
 
+[assembly: ExportRenderer(typeof(CircleLabelView), typeof(MyCompanion.Droid.ControlsRenderer.CircleLabelViewRenderer))]
 namespace MyCompanion.Droid.ControlsRenderer
 {
     public class CircleLabelViewRenderer : LabelRenderer

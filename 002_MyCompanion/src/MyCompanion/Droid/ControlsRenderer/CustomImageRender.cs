@@ -10,6 +10,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CustomImage), typeof(MyCompanion.Droid.ControlsRenderer.CustomImageRender))]
 namespace MyCompanion.Droid.ControlsRenderer
 {
     class CustomImageRender : CachedImageRenderer

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CustomWebView), typeof(MyCompanion.Droid.ControlsRenderer.ExtendedWebView))]
 namespace MyCompanion.Droid.ControlsRenderer
 {
     public class ExtendedWebView : WebViewRenderer

@@ -5,9 +5,7 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Views;
 using Common.Interfaces;
-using Common.Models;
 using ValtaRa.Droid;
-using ValtaRa.Interfaces;
 using ValtaRa.Views.Renders;
 using System;
 using System.Collections.ObjectModel;
@@ -18,7 +16,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
+using Resource = ValtaRa.Droid.Resource;
 
+[assembly: ExportRenderer(typeof(CMap), typeof(MyCompanion.Droid.ControlsRenderer.MCMapRenderer))]
 namespace MyCompanion.Droid.ControlsRenderer
 {
     /// <summary>

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Bitmap = Android.Graphics.Bitmap;
 using BitmapFactory = Android.Graphics.BitmapFactory;
 
+[assembly: Dependency(typeof(MyCompanion.Droid.Services.AzureBlob))]
 namespace MyCompanion.Droid.Services
 {
     /// <summary>

@@ -5,6 +5,7 @@ using System;
 using Xamarin.Forms;
 using Uri = Android.Net.Uri;
 
+[assembly: Dependency(typeof(MyCompanion.Droid.Services.Call))]
 namespace MyCompanion.Droid.Services
 {
     class Call : ICall

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MyCompanion.Droid.Services.Countries))]
 namespace MyCompanion.Droid.Services
 {
     /// <summary>

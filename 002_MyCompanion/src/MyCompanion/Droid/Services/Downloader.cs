@@ -3,12 +3,12 @@ using Android.OS;
 using Android.Widget;
 using Common.Interfaces;
 using MyCompanion.Services;
-using MyCompanion.Views.MasterDetail;
 using System;
 using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+[assembly: Dependency(typeof(MyCompanion.Droid.Services.Downloader))]
 namespace MyCompanion.Droid.Services
 {
     public class Downloader : IDownloader

@@ -11,6 +11,7 @@ using System;
 using Xamarin.Forms;
 using Uri = Android.Net.Uri;
 
+[assembly: Dependency(typeof(MyCompanion.Droid.Services.GalleryViewer))]
 namespace MyCompanion.Droid.Services
 {
     public class GalleryViewer : IGalleryViewer

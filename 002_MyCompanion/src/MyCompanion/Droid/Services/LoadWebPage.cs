@@ -3,6 +3,7 @@ using MyCompanion.Services;
 using System;
 using Xamarin.Forms;
 using Uri = Android.Net.Uri;
+[assembly: Dependency(typeof(MyCompanion.Droid.Services.LoadWebPage))]
 namespace MyCompanion.Droid.Services
 {
     class LoadWebPage : ILoadWebPage

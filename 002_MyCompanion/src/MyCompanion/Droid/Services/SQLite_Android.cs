@@ -3,6 +3,7 @@ using System.IO;
 using Xamarin.Forms;
 using MyCompanion.DataBase.Interfaces;
 
+[assembly: Dependency(typeof(MyCompanion.Droid.Services.SQLite_Android))]
 namespace MyCompanion.Droid.Services
 {
     public class SQLite_Android : ISQLite
