@@ -117,6 +117,9 @@ namespace Prism.Navigation
 
         public async Task NavigateAsync(string name, INavigationParameters parameters)
         {
+            // Navigation runs after the caller's current work, as on the platform's UI loop, so a
+            // page that navigates while it is being built is shown before the page it opens.
+            await Task.Yield();
             var (viewType, viewModelType) = _registry.Views[name.Trim('/')];
             var page = (Page)Activator.CreateInstance(viewType);
             if (viewModelType != null)

@@ -1,0 +1,17 @@
+// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/LoadWebPage.cs: the screen says
+// what the phone's browser opens.
+using MyCompanion.Services;
+using ValtaRa.Droid;
+
+namespace MyCompanion.Droid.Services
+{
+    class LoadWebPage : ILoadWebPage
+    {
+        public bool Load(string websiteUrl)
+        {
+            string url = websiteUrl.ToUpperInvariant().StartsWith("HTTP") ? websiteUrl : "http://" + websiteUrl;
+            Platform.Notice("the browser opens " + url);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,68 @@
+// Test helper: the app on the Android stand-in as ./start runs it (the back end is the one ./test
+// starts), with a personal folder of its own for this test run.
+using System;
+using System.IO;
+using MyCompanion.DataBase;
+using MyCompanion.DataBase.Controllers;
+using ValtaRa.Controllers;
+using ValtaRa.Droid;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ValtaRa.Tests
+{
+    public static class Phone
+    {
+        static readonly Finger Finger = new Finger();
+
+        static Phone()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "valtara-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Platform.Init();
+        }
+
+        /// <summary>The screen after the command, as ./start prints it.</summary>
+        public static string Do(string command) => Finger.Do(command);
+
+        /// <summary>Starts the app with the local tables wiped, as after a logout.</summary>
+        public static string StartSignedOut()
+        {
+            Platform.Run(() =>
+            {
+                TokenController.Instance.DeteleAll();
+                LoginController.Instance.DeteleAll();
+                NewsController.Instance.DeteleAll();
+                WorkShopsController.Instance.DeteleAll();
+                WorkShopsDetailController.Instance.DeteleAll();
+                CongressController.Instance.DeteleAll();
+                NotesController.Instance.DeteleAll();
+                ImageAssetController.Instance.DeteleAll();
+                UserInfoController.Instance.DeteleAll();
+                CalendarEventsController.Instance.DeteleAll();
+            });
+            Platform.Start();
+            return Do("show");
+        }
+
+        /// <summary>A new account's email address.</summary>
+        public static string NewEmail() => $"user{Guid.NewGuid():N}@example.com";
+
+        /// <summary>Creates the account through CREATE AN ACCOUNT; the app then shows HomeView.</summary>
+        public static string SignUp(string email, string password = "secret1")
+        {
+            StartSignedOut();
+            Do("tap Create an account");
+            Do("type First name=Ada");
+            Do("type Last name=Lovelace");
+            Do($"type Email address={email}");
+            Do($"type Password={password}");
+            Do($"type Password confirmation={password}");
+            Do("pick Finland");
+            Do("check Click here");
+            return Do("tap Confirm");
+        }
+    }
+}
