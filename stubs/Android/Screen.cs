@@ -190,7 +190,11 @@ namespace ValtaRa.Droid
                     return;
                 case CustomWebView web:
                     if (!string.IsNullOrEmpty(web.PdfPath))
-                        Add(web, web.PdfPath, File.Exists(web.PdfPath) ? $"(pdf {web.PdfPath}, {new FileInfo(web.PdfPath).Length} bytes)" : $"(pdf {web.PdfPath})");
+                    {
+                        // A path that is not rooted is an app asset, as the Android renderer loads it.
+                        var pdf = Path.Combine(AppContext.BaseDirectory, "Assets", web.PdfPath);
+                        Add(web, web.PdfPath, File.Exists(pdf) ? $"(pdf {web.PdfPath}, {new FileInfo(pdf).Length} bytes)" : $"(pdf {web.PdfPath})");
+                    }
                     return;
                 case Image image:
                     var source = image.Source is FileImageSource file ? file.File

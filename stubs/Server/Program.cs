@@ -218,11 +218,12 @@ app.MapPost("/api/Documents", (HttpRequest req) =>
 {
     var ids = Q(req, "documents").Split(',').Select(s => int.TryParse(s, out var n) ? n : -1).ToList();
     var documents = store.Catalogue.Documents.Where(d => ids.Contains(d.Id)).ToList();
-    string email = Q(req, "email"), name = Q(req, "fullname");
+    string email = Q(req, "email"), name = Q(req, "fullname"), congress = Q(req, "congressId");
     if (string.IsNullOrWhiteSpace(email) || documents.Count == 0) return Message("An email and known document ids are required.");
     lock (db)
         store.Mail(email, "Your ValtaRa documents",
-            $"Hello {name},\n\nHere are the documents you asked for:\n" + string.Join("\n", documents.Select(d => $"- {d.Title}: {Site(req)}/pdf/{d.File}")));
+            $"Hello {name},\n\nHere are the documents you asked for" + (string.IsNullOrEmpty(congress) ? ":\n" : $" (congress id {congress}):\n")
+            + string.Join("\n", documents.Select(d => $"- {d.Title}: {Site(req)}/pdf/{d.File}")));
     return Results.Json(true);
 });
 

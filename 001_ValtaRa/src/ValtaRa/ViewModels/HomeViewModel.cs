@@ -103,6 +103,8 @@ namespace ValtaRa.ViewModels
                 }
                 else if (congressTab==(TabTypes.news) || congressTab==(TabTypes.documents))
                 {
+                   // The page is left for good: a view model still listening would pop the next one too.
+                   MessagingCenter.Unsubscribe<string>(this, "Back");
                    await BackNavigate();
                 }
 
