@@ -35,5 +35,10 @@ namespace MyCompanion.DataBase
         {
             database.Insert(eventW);
         }
+
+        public void DeleteEvent(WorkShopEvent eventW)
+        {
+            database.Delete(eventW);
+        }
     }
 }

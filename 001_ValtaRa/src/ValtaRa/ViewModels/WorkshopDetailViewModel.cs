@@ -199,6 +199,7 @@ namespace ValtaRa.ViewModels
             if (eventW != null)
             {
                 DependencyService.Get<ICalendarEvent>().RemoveEvent(eventW.CalendarId);
+                BaseController<WorkShopEvent, CalendarEventsController>.Instance.DeleteEvent(eventW);
             }
         }
 
@@ -392,7 +393,11 @@ namespace ValtaRa.ViewModels
 
         private async Task GetDails()
         {
-            if (await UpdateLocalStore())
+            // A day can hold several workshops (the calendar groups them): each one is synced.
+            var changed = false;
+            foreach (var dayWorkShop in BaseController<WorkShop, WorkShopsController>.Instance.GetDetails(WorkShopParent.Date, WorkShopParent.CongressId))
+                changed = await UpdateLocalStore(dayWorkShop) || changed;
+            if (changed)
             {
                 var workShop = BaseController<WorkShop, WorkShopsController>.Instance.GetDetails(WorkShopParent.Date, WorkShopParent.CongressId);
 

@@ -49,9 +49,8 @@ namespace MyCompanion.DataBase.Models
         {
             get
             {
-                var w = WorkShopsController.Instance.GetWorkShop(this.IDWS);
-
-                if (w != null && w.SouldOut) 
+                // SouldOut stands for the whole day once the calendar has grouped it.
+                if (SouldOut)
                 {
                     // IsEvents compares against this exact padded text, spaces included.
                     return " SOLD OUT ";
