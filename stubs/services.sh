@@ -39,6 +39,7 @@ quietly dotnet build "$root/stubs/Server" -nologo -v q -nodeReuse:false
 quietly dotnet build "$root/stubs/Android" -nologo -v q -nodeReuse:false
 [ -d "$root/stubs/Azurite/node_modules" ] || quietly npm ci --prefix "$root/stubs/Azurite" --no-audit --no-fund
 
+export VALTARA_OUTBOX="${VALTARA_OUTBOX:-$root/stubs/Server/bin/Debug/net10.0/outbox.txt}"
 blob_port=$(free_port 10000)
 # What `npm start --prefix stubs/Azurite` runs, on a free port.
 "$root/stubs/Azurite/node_modules/.bin/azurite-blob" --blobHost 127.0.0.1 --blobPort "$blob_port" \

@@ -79,19 +79,29 @@ namespace ValtaRa.Droid
                 DependencyService.Register<ICalendarEvent, CalendarEvent>();
                 DependencyService.Register<ICall, Call>();
                 DependencyService.Register<ILoadWebPage, LoadWebPage>();
-                MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, "Xamarin.SendAlert", (page, alert) =>
-                {
-                    lock (OpenAlerts) OpenAlerts.Add(alert);
-                });
-                MessagingCenter.Subscribe<Page, bool>(Subscriber, "Xamarin.BusySet", (page, busy) => Loading = busy);
+                SubscribeDialogs();
                 DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
             }
         }
 
-        /// <summary>Creates the app as MainActivity does, on a screen with nothing open; it shows LoginView.</summary>
+        static void SubscribeDialogs()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, "Xamarin.SendAlert", (page, alert) =>
+            {
+                lock (OpenAlerts) OpenAlerts.Add(alert);
+            });
+            MessagingCenter.Subscribe<Page, bool>(Subscriber, "Xamarin.BusySet", (page, busy) => Loading = busy);
+        }
+
+        /// <summary>
+        /// Creates the app as MainActivity does, on a screen with nothing open and, as in a new
+        /// process, nothing of an app started before listening for messages; it shows LoginView.
+        /// </summary>
         public static App Start()
         {
             Init();
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            SubscribeDialogs();
             lock (OpenAlerts) OpenAlerts.Clear();
             Loading = false;
             ClearNotices();
@@ -182,8 +192,9 @@ namespace ValtaRa.Droid
             public override SynchronizationContext CreateCopy() => this;
 
             /// <summary>
-            /// Runs posted work until done() holds, or with no done until nothing was posted and no
-            /// HTTP request was open for a moment; false when the timeout came first.
+            /// Runs posted work until done() holds, or with no done until nothing was posted, no
+            /// HTTP request was open and no loading indicator showed for a moment; false when the
+            /// timeout came first.
             /// </summary>
             public bool Pump(Func<bool> done, TimeSpan timeout)
             {
@@ -210,7 +221,8 @@ namespace ValtaRa.Droid
                         quiet.Restart();
                         continue;
                     }
-                    if (HttpWatch.Open > 0)
+                    // An open request or a shown loading indicator means an answer is still coming.
+                    if (HttpWatch.Open > 0 || Loading)
                         quiet.Restart();
                     if (done != null ? done() : quiet.ElapsedMilliseconds >= 200)
                         return true;

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using MyCompanion.DataBase;
 using MyCompanion.DataBase.Controllers;
 using ValtaRa.Droid;
@@ -13,9 +12,6 @@ namespace ValtaRa.Tests
     {
         const string Form = "tap Create an account;type First name=Ada;type Last name=Lovelace;type Password=secret1;pick Finland;";
 
-        static string Outbox => Environment.GetEnvironmentVariable("VALTARA_OUTBOX")
-            ?? Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/outbox.txt");
-
         /// <summary>The screen once it shows the text (an answer from the server may take a while).</summary>
         static string Shows(string text)
         {
@@ -28,7 +24,6 @@ namespace ValtaRa.Tests
         {
             var email = Phone.NewEmail();
             Phone.SignUp(email);
-            Shows("PROFILE");
             return email;
         }
 
@@ -102,7 +97,7 @@ namespace ValtaRa.Tests
             Phone.Do("tap SEND");
 
             Assert.Contains("[Email address: ]", Shows("The e-mail was successfully sent."));
-            Assert.Contains($"To: {email}", File.ReadAllText(Outbox));
+            Assert.Single(Phone.Mails(email));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -14,25 +13,10 @@ namespace ValtaRa.Tests
 {
     public class HomeTests
     {
-        /// <summary>The server's mails to that address.</summary>
-        static string[] Mails(string to)
-        {
-            var outbox = Environment.GetEnvironmentVariable("VALTARA_OUTBOX")
-                ?? Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/Server/bin/Debug/net10.0/outbox.txt");
-            return File.ReadAllText(outbox).Split("----\n").Where(m => m.StartsWith($"To: {to}\n")).ToArray();
-        }
-
-        /// <summary>
-        /// Signs up a new account on the phone as if the app process were new: no congress chosen,
-        /// and nothing left listening of the app started before; returns the email.
-        /// </summary>
         static string SignUp()
         {
             var email = Phone.NewEmail();
-            Platform.Run(() => CongressController.Instance.ItemSelected = null);
             Phone.SignUp(email);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             return email;
         }
 
@@ -89,7 +73,7 @@ namespace ValtaRa.Tests
             Phone.Do("tap DOWNLOAD");
             Phone.Do("wait Documents sent to your mailbox!");
 
-            var mail = Assert.Single(Mails(email));
+            var mail = Assert.Single(Phone.Mails(email));
             Assert.Equal(new[] { "- ValtaRa Corporate Brochure", "- Product Catalogue" },
                 mail.Split('\n').Where(l => l.StartsWith("- ")).Select(l => l.Substring(0, l.IndexOf(':'))));
             Phone.Do("tap Ok");
@@ -114,7 +98,8 @@ namespace ValtaRa.Tests
             SignUp();
             Platform.Run(() => CongressController.Instance.AddOrUpdateCongress(new MyCompanion.DataBase.Models.Congress { IdWS = 99, Name = "Withdrawn congress" }));
 
-            var screen = Phone.Do($"tap {banner}");
+            Phone.Do($"tap {banner}");
+            var screen = Phone.Do("wait " + name.ToUpper());
 
             var congress = Assert.Single(CongressController.Instance.GetCongress());
             Assert.Equal(name, congress.Name);
@@ -176,7 +161,7 @@ namespace ValtaRa.Tests
 
             Assert.Contains("Congress Programme", brochures);
             Assert.DoesNotContain("Product Catalogue", brochures);
-            var mail = Assert.Single(Mails(email));
+            var mail = Assert.Single(Phone.Mails(email));
             Assert.Contains("(congress id 1)", mail);
             Assert.Contains("- Abstract Book:", mail);
             Assert.DoesNotContain("Congress Programme", mail);

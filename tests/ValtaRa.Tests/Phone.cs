@@ -2,6 +2,7 @@
 // starts), with a personal folder of its own for this test run.
 using System;
 using System.IO;
+using System.Linq;
 using MyCompanion.DataBase;
 using MyCompanion.DataBase.Controllers;
 using ValtaRa.Controllers;
@@ -43,6 +44,8 @@ namespace ValtaRa.Tests
                 UserInfoController.Instance.DeteleAll();
                 CalendarEventsController.Instance.DeteleAll();
             });
+            // A new process: no congress chosen.
+            Platform.Run(() => CongressController.Instance.ItemSelected = null);
             Platform.Start();
             return Do("show");
         }
@@ -50,7 +53,11 @@ namespace ValtaRa.Tests
         /// <summary>A new account's email address.</summary>
         public static string NewEmail() => $"user{Guid.NewGuid():N}@example.com";
 
-        /// <summary>Creates the account through CREATE AN ACCOUNT; the app then shows HomeView.</summary>
+        /// <summary>The server's mails to that address (its outbox, VALTARA_OUTBOX).</summary>
+        public static string[] Mails(string to) =>
+            File.ReadAllText(Environment.GetEnvironmentVariable("VALTARA_OUTBOX")).Split("----\n").Where(m => m.StartsWith($"To: {to}\n")).ToArray();
+
+        /// <summary>Creates the account through CREATE AN ACCOUNT; returns HomeView's screen once it shows.</summary>
         public static string SignUp(string email, string password = "secret1")
         {
             StartSignedOut();
@@ -62,7 +69,8 @@ namespace ValtaRa.Tests
             Do($"type Password confirmation={password}");
             Do("pick Finland");
             Do("check Click here");
-            return Do("tap Confirm");
+            Do("tap Confirm");
+            return Do("wait PROFILE");
         }
     }
 }
