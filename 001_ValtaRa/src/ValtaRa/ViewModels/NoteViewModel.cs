@@ -51,17 +51,17 @@ namespace ValtaRa.ViewModels
                 LoginController.Instance.CurrentLogin.UserName, CongressController.Instance.ItemSelected.IdWS),false);
             Notes note = GetNote();
             // The server sends the text "null" when the user has no note. Otherwise the JSON
-            // string quotes and escape backslashes are stripped before storing.
+            // string is read into the note's text before storing.
             if (note != null && noteServer != "null")
             {
-                note.Comment = noteServer.Replace("\"", "").Replace("\\","");
+                note.Comment = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(noteServer);
                 NotesController.Instance.AddOrUpdate(note);
             }
             else if (noteServer != "null")
             {
                 NotesController.Instance.AddOrUpdate(new Notes()
                 {
-                    Comment = noteServer.Replace("\"", "").Replace("\\", ""),
+                    Comment = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(noteServer),
                     CongressId = CongressController.Instance.ItemSelected.IdWS.ToString(),
                     UserId = LoginController.Instance.CurrentLogin.UserName
                 });
