@@ -24,8 +24,7 @@ namespace ValtaRa.Tests
         static string OpenCurrentCongressMenu()
         {
             var email = SignUp();
-            Phone.Do("tap inprogress.png");
-            Phone.Do("select INTERNATIONAL");
+            Phone.OpenCongress();
             return email;
         }
 

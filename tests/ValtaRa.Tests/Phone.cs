@@ -53,6 +53,14 @@ namespace ValtaRa.Tests
         /// <summary>A new account's email address.</summary>
         public static string NewEmail() => $"user{Guid.NewGuid():N}@example.com";
 
+        /// <summary>From HOME, a banner's congress list (filled once the server answers), then that congress's menu.</summary>
+        public static string OpenCongress(string banner = "inprogress.png", string name = "INTERNATIONAL ENDODONTIC CONGRESS")
+        {
+            Do("tap " + banner);
+            Do("wait " + name);
+            return Do("select " + name);
+        }
+
         /// <summary>The server's mails to that address (its outbox, VALTARA_OUTBOX).</summary>
         public static string[] Mails(string to) =>
             File.ReadAllText(Environment.GetEnvironmentVariable("VALTARA_OUTBOX")).Split("----\n").Where(m => m.StartsWith($"To: {to}\n")).ToArray();

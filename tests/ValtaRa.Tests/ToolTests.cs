@@ -26,9 +26,7 @@ namespace ValtaRa.Tests
             // HOME shows once signing in is through, and the list is filled off the main thread
             // once the server answers: the finger waits for each as a user would.
             Phone.Do("wait inprogress.png");
-            Phone.Do("tap inprogress.png");
-            Phone.Do("wait INTERNATIONAL ENDODONTIC CONGRESS");
-            Phone.Do("select INTERNATIONAL ENDODONTIC CONGRESS");
+            Phone.OpenCongress();
             return Phone.Do("tap " + section);
         }
 

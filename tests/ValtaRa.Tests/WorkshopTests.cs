@@ -45,20 +45,12 @@ namespace ValtaRa.Tests
 
         static void LeaveOnServer(int join) => Http.PostAsync($"api/UserWorkShop/{join}", null).Wait();
 
-        /// <summary>From HOME, the menu of the congress under that banner.</summary>
-        static void Menu(string banner, string congress)
-        {
-            Phone.Do("tap " + banner);
-            Phone.Do("wait " + congress);
-            Phone.Do("select " + congress);
-        }
-
         /// <summary>A new account on the current congress's menu.</summary>
         static string OpenMenu()
         {
             var email = Phone.NewEmail();
             Phone.SignUp(email);
-            Menu("inprogress.png", "INTERNATIONAL ENDODONTIC CONGRESS");
+            Phone.OpenCongress();
             return email;
         }
 
@@ -89,10 +81,10 @@ namespace ValtaRa.Tests
         public void WorkshopsShowsOneRowADayOfTheCurrentCongressOnly()
         {
             Phone.SignUp(Phone.NewEmail());
-            Menu("comingsoon.png", "ROOT CANAL SUMMIT");
+            Phone.OpenCongress("comingsoon.png", "ROOT CANAL SUMMIT");
             Assert.Contains(DayRow(45, "1 / WORKSHOPS"), OpenCalendar(45));
             for (var i = 0; i < 3; i++) Phone.Do("tap fas-arrow-alt-circle-left");
-            Menu("inprogress.png", "INTERNATIONAL ENDODONTIC CONGRESS");
+            Phone.OpenCongress();
 
             var screen = OpenCalendar();
 
