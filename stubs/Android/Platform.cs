@@ -193,8 +193,8 @@ namespace ValtaRa.Droid
 
             /// <summary>
             /// Runs posted work until done() holds, or with no done until nothing was posted, no
-            /// HTTP request was open and no loading indicator showed for a moment; false when the
-            /// timeout came first.
+            /// HTTP request was open, no work was queued on the thread pool and no loading indicator
+            /// showed for a moment; false when the timeout came first.
             /// </summary>
             public bool Pump(Func<bool> done, TimeSpan timeout)
             {
@@ -221,8 +221,9 @@ namespace ValtaRa.Droid
                         quiet.Restart();
                         continue;
                     }
-                    // An open request or a shown loading indicator means an answer is still coming.
-                    if (HttpWatch.Open > 0 || Loading)
+                    // An open request, work queued on the thread pool or a shown loading indicator
+                    // means an answer is still coming.
+                    if (HttpWatch.Open > 0 || Loading || ThreadPool.PendingWorkItemCount > 0)
                         quiet.Restart();
                     if (done != null ? done() : quiet.ElapsedMilliseconds >= 200)
                         return true;

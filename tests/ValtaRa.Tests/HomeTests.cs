@@ -46,7 +46,8 @@ namespace ValtaRa.Tests
         {
             SignUp();
 
-            var screen = Phone.Do("tap NEWS");
+            Phone.Do("tap NEWS");
+            var screen = Phone.Do("wait Root Canal Summit announced");
 
             // Range 2 before Range 1, although the first is older.
             Assert.InRange(screen.IndexOf("Welcome to ValtaRa"), 0, screen.IndexOf("Root Canal Summit announced"));
@@ -54,7 +55,11 @@ namespace ValtaRa.Tests
             Assert.Contains("Registration for the Root Canal Summit in Lisbon is now open.", screen);
             Assert.DoesNotContain("Keynote moved to Hall A", screen);
             Phone.Do("tap HOME");
-            Offline(() => Assert.Contains("Root Canal Summit announced", Phone.Do("tap NEWS")));
+            Offline(() =>
+            {
+                Phone.Do("tap NEWS");
+                Assert.Contains("Root Canal Summit announced", Phone.Do("wait Root Canal Summit announced"));
+            });
         }
 
         [Fact]
@@ -139,7 +144,8 @@ namespace ValtaRa.Tests
 
             for (var visit = 0; visit < 2; visit++)
             {
-                var news = Phone.Do("tap NEWS");
+                Phone.Do("tap NEWS");
+                var news = Phone.Do("wait Keynote moved to Hall A");
                 Assert.Contains("Keynote moved to Hall A", news);
                 Assert.DoesNotContain("Welcome to ValtaRa", news);
                 Assert.DoesNotContain("PROFILE", news);
