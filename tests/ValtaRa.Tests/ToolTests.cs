@@ -141,7 +141,6 @@ namespace ValtaRa.Tests
             Assert.Contains(taken.Blob_Url, ServerPhotos(email));
             Assert.Equal(HttpStatusCode.OK, InAzurite(taken.Blob_Url));
 
-            File.Delete(Path.Combine(taken.Directory, taken.Url));
             LogIn(email);
             Open("PHOTOS");
             Finish("tap SYNCRONIZE");

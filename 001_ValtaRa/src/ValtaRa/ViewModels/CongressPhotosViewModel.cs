@@ -269,8 +269,9 @@ namespace ValtaRa.ViewModels
 
             byte[] bytes = null;
             using (MemoryStream ms = new MemoryStream())
+            using (Stream stream = file.GetStream())
             {
-                file.GetStream().CopyTo(ms);
+                stream.CopyTo(ms);
 
                 bytes = ms.ToArray();
             }
