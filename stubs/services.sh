@@ -1,6 +1,8 @@
 # Sourced by ./start and ./test: builds the back-end stand-in and the Android stand-in (with the
 # app), starts the back end and Azurite on free ports of 127.0.0.1, exports VALTARA_SERVICES, and
-# stops both when the sourcing script exits. Expects $root, the repository's folder.
+# stops both when the sourcing script exits. Expects $root, the repository's folder. Their data
+# (VALTARA_DATA and Azurite's folder) is kept beside the server's binary from one run to the next,
+# or, when $fresh is set (./test), starts empty in a temporary folder removed at the end.
 logs="$(mktemp -d)"
 server=""
 azurite=""
@@ -40,10 +42,13 @@ quietly dotnet build "$root/stubs/Android" -nologo -v q -nodeReuse:false
 [ -d "$root/stubs/Azurite/node_modules" ] || quietly npm ci --prefix "$root/stubs/Azurite" --no-audit --no-fund
 
 export VALTARA_OUTBOX="${VALTARA_OUTBOX:-$root/stubs/Server/bin/Debug/net10.0/outbox.txt}"
+data="$root/stubs/Server/bin/Debug/net10.0"
+[ -n "${fresh:-}" ] && data="$logs"
+export VALTARA_DATA="$data/data.json"
 blob_port=$(free_port 10000)
 # What `npm start --prefix stubs/Azurite` runs, on a free port.
 "$root/stubs/Azurite/node_modules/.bin/azurite-blob" --blobHost 127.0.0.1 --blobPort "$blob_port" \
-    --inMemoryPersistence --skipApiVersionCheck --disableTelemetry >"$logs/azurite.txt" 2>&1 &
+    --location "$data/azurite" --skipApiVersionCheck --disableTelemetry >"$logs/azurite.txt" 2>&1 &
 azurite=$!
 server_port=$(free_port 5080)
 VALTARA_BLOB_ENDPOINT="http://127.0.0.1:$blob_port/devstoreaccount1" \

@@ -19,9 +19,10 @@ var app = builder.Build();
 
 var outbox = builder.Configuration["VALTARA_OUTBOX"] ?? Path.Combine(AppContext.BaseDirectory, "outbox.txt");
 var blobEndpoint = builder.Configuration["VALTARA_BLOB_ENDPOINT"] ?? "http://127.0.0.1:10000/devstoreaccount1";
-var store = new Store(Path.Combine(AppContext.BaseDirectory, "seed.json"), outbox, app.Logger);
+var data = builder.Configuration["VALTARA_DATA"] ?? Path.Combine(AppContext.BaseDirectory, "data.json");
+var store = new Store(Path.Combine(AppContext.BaseDirectory, "seed.json"), data, outbox, app.Logger);
 var db = store.Lock;
-app.Logger.LogInformation("Outbox: {Outbox}; blob endpoint: {Blob}", outbox, blobEndpoint);
+app.Logger.LogInformation("Data: {Data}; outbox: {Outbox}; blob endpoint: {Blob}", data, outbox, blobEndpoint);
 
 string Q(HttpRequest req, string key) => req.Query[key].ToString();
 int QInt(HttpRequest req, string key) => int.TryParse(Q(req, key), out var n) ? n : -1;
@@ -51,6 +52,7 @@ app.MapPost("/token", async (HttpRequest req) =>
         var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(32));
         var issued = DateTimeOffset.Now;
         store.Tokens[token] = (account, issued.AddDays(14));
+        store.Save();
         return Results.Json(new Dictionary<string, object>
         {
             ["access_token"] = token, ["token_type"] = "bearer", ["expires_in"] = (int)TimeSpan.FromDays(14).TotalSeconds,
@@ -68,6 +70,7 @@ app.MapPost("/api/Account/Register", async (HttpRequest req) =>
     {
         if (store.FindAccount(email) != null) return Message($"Email '{email}' is already taken.");
         store.Accounts.Add(new Account { Email = email.Trim(), FirstName = form["FirstName"], LastName = form["LastName"], Country = form["Country"], Password = password });
+        store.Save();
         return Results.Ok();
     }
 });
@@ -95,6 +98,7 @@ app.MapPost("/api/Account/UpdateUserInfo", async (HttpRequest req) =>
         store.MoveUser(a.Email, email.Trim());
         (a.Email, a.FirstName, a.LastName, a.Country) = (email.Trim(), form["FirstName"], form["LastName"], form["Country"]);
         if (!string.IsNullOrEmpty(password)) a.Password = password;
+        store.Save();
         return Results.Json("");
     }
 });
@@ -108,6 +112,7 @@ app.MapPost("/api/Account/DeleteAccount", (HttpRequest req) =>
         store.Accounts.Remove(a);
         foreach (var t in store.Tokens.Where(t => t.Value.Account == a).ToList()) store.Tokens.Remove(t.Key);
         store.MoveUser(a.Email, null);
+        store.Save();
         return Results.Json(true);
     }
 });
@@ -121,6 +126,7 @@ app.MapPost("/api/Account/ForgotPassword", async (HttpRequest req) =>
         var a = store.FindAccount(form["email"]);
         if (a == null) return Results.Json(false);
         a.Password = RandomNumberGenerator.GetString("abcdefghjkmnpqrstuvwxyz23456789", 10);
+        store.Save();
         store.Mail(a.Email, "Your ValtaRa password",
             $"Hello {a.FirstName} {a.LastName},\n\nA new password was asked for your ValtaRa account.\nYour temporary password is: {a.Password}\nSign in with it and choose a new one under MY ACCOUNT.");
         return Results.Json(true);
@@ -199,6 +205,7 @@ app.MapPost("/api/UserWorkShop", async (HttpRequest req) =>
         if (store.Remaining(session) == 0) return Message("The session is full.", 409);
         var join = new Join { Id = store.NewId(), User = user.Trim(), SessionId = sessionId, Reminder = reminder };
         store.Joins.Add(join);
+        store.Save();
         return Results.Text(join.Id.ToString());
     }
 });
@@ -206,7 +213,11 @@ app.MapPost("/api/UserWorkShop", async (HttpRequest req) =>
 app.MapPost("/api/UserWorkShop/{id:int}", (int id) =>
 {
     lock (db)
-        return store.Joins.RemoveAll(j => j.Id == id) > 0 ? Results.Json(true) : Message($"No join {id}.", 404);
+    {
+        if (store.Joins.RemoveAll(j => j.Id == id) == 0) return Message($"No join {id}.", 404);
+        store.Save();
+        return Results.Json(true);
+    }
 });
 
 // Documents, maps, transports, city guide
@@ -257,6 +268,7 @@ app.MapPost("/Api/Notes", async (HttpRequest req) =>
         var note = store.Notes.FirstOrDefault(n => Store.Same(n.User, user) && n.CongressId == congress.Trim());
         if (note == null) store.Notes.Add(note = new Note { User = user.Trim(), CongressId = congress.Trim() });
         note.Comment = form["Comment"].ToString();
+        store.Save();
         return Results.Json(true);
     }
 });
@@ -277,6 +289,7 @@ app.MapPost("/api/ImagesAsset", (PhotoRecord record) =>
     {
         var photo = new Photo { Id = store.NewId(), User = record.ApplicationUser_Id, CongressId = record.Congress_Id, BlobUrl = record.Blob_Url, Created = DateTime.Now };
         store.Photos.Add(photo);
+        store.Save();
         return Results.Json(PhotoJson(photo));
     }
 });
@@ -290,7 +303,11 @@ app.MapGet("/api/ImagesAsset", (HttpRequest req) =>
 app.MapGet("/api/ImagesAsset/EraseImage", (HttpRequest req) =>
 {
     lock (db)
-        return Results.Json(store.Photos.RemoveAll(p => p.BlobUrl == Q(req, "url")) > 0);
+    {
+        var erased = store.Photos.RemoveAll(p => p.BlobUrl == Q(req, "url")) > 0;
+        store.Save();
+        return Results.Json(erased);
+    }
 });
 
 // A container SAS of Azurite's development account, where the app keeps the photos themselves.

@@ -1,4 +1,4 @@
-// Stands in for the ValtaRa web service's database and mail: the seed catalogue, the accounts, tokens, joins, notes and photo records kept in memory, and the outbox.
+// Stands in for the ValtaRa web service's database and mail: the seed catalogue, the accounts, tokens, joins, notes and photo records kept in memory and in a data file, and the outbox.
 using System.Text;
 using System.Text.Json;
 
@@ -17,6 +17,9 @@ class Account { public string Email, FirstName, LastName, Country, Password; }
 class Join { public int Id, SessionId, Reminder; public string User; }
 class Note { public string User, CongressId, Comment; }
 class Photo { public int Id; public string User, CongressId, BlobUrl; public DateTime Created; }
+// The data file: what Store holds besides the catalogue; a token names its account by its place in Accounts.
+record Saved(List<Account> Accounts, List<SavedToken> Tokens, List<Join> Joins, List<Note> Notes, List<Photo> Photos, int LastId);
+record SavedToken(string Token, int Account, DateTimeOffset Expires);
 
 class Store
 {
@@ -28,15 +31,33 @@ class Store
     public readonly List<Note> Notes = new();
     public readonly List<Photo> Photos = new();
     readonly DateTime origin = DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Unspecified);
-    readonly string outbox;
+    readonly string outbox, data;
+    static readonly JsonSerializerOptions DataOptions = new() { IncludeFields = true };
     readonly ILogger log;
     int lastId;
 
-    public Store(string seedPath, string outboxPath, ILogger log)
+    public Store(string seedPath, string dataPath, string outboxPath, ILogger log)
     {
         Catalogue = JsonSerializer.Deserialize<Seed>(File.ReadAllText(seedPath), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        data = dataPath;
         outbox = outboxPath;
         this.log = log;
+        if (!File.Exists(data)) return;
+        var saved = JsonSerializer.Deserialize<Saved>(File.ReadAllText(data), DataOptions);
+        Accounts.AddRange(saved.Accounts);
+        foreach (var t in saved.Tokens) Tokens[t.Token] = (Accounts[t.Account], t.Expires);
+        Joins.AddRange(saved.Joins);
+        Notes.AddRange(saved.Notes);
+        Photos.AddRange(saved.Photos);
+        lastId = saved.LastId;
+    }
+
+    // Called under Lock after each change; the file is replaced whole, so a stop half-way leaves the last one.
+    public void Save()
+    {
+        var tokens = Tokens.Select(t => new SavedToken(t.Key, Accounts.IndexOf(t.Value.Account), t.Value.Expires)).ToList();
+        File.WriteAllText(data + ".tmp", JsonSerializer.Serialize(new Saved(Accounts, tokens, Joins, Notes, Photos, lastId), DataOptions));
+        File.Move(data + ".tmp", data, true);
     }
 
     public int NewId() => ++lastId;
