@@ -109,8 +109,12 @@ namespace ValtaRa.Tests
             Shows("Lovelace");
             Phone.Do("type Last name=Byron");
             Phone.Do("pick Sweden");
+            var changed = Phone.NewEmail();
+            Phone.Do($"type Email address={changed}");
             Phone.Do("tap SAVE");
             Shows("ALERT Success");
+            // With the password fields left empty, the new token is asked with the stored password.
+            Assert.Equal(changed, LoginController.Instance.CurrentLogin.UserName);
             Phone.Do("tap Ok");
             Phone.Do("type Password=one");
             Phone.Do("type Password confirmation=two");
@@ -129,6 +133,14 @@ namespace ValtaRa.Tests
         public void DeletingTheAccountRemovesItFromTheServer()
         {
             var email = SignUp();
+            // A deletion the server refuses (it no longer takes the token) keeps the user signed in.
+            Phone.StaleToken();
+            Phone.Do("tap PROFILE");
+            Phone.Do("tap DELETE ACCOUNT");
+            Phone.Do("tap DELETE");
+            Assert.IsType<HomeView>(Platform.TopPage);
+            Assert.NotNull(LoginController.Instance.CurrentLogin);
+
             Platform.Start();
             Phone.Do("tap PROFILE");
             Shows("Lovelace");
@@ -167,6 +179,7 @@ namespace ValtaRa.Tests
         [InlineData("offline;type Email address=ada@example.com;type Password=secret1;tap LOGIN", "An internet connection is required")]
         [InlineData("tap Forgot password?;type Email address=nobody@example.com;tap SEND", "The account doesn't exist")]
         [InlineData("tap Forgot password?;type Email address=ada@bad;tap SEND", "ALERT Please check your email.")]
+        [InlineData("tap Forgot password?;type Email address=nobody@example.info;tap SEND", "The account doesn't exist")]
         public void FormsShowWhatTheirChecksCatch(string commands, string shown)
         {
             Phone.StartSignedOut();

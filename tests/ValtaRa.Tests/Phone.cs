@@ -50,6 +50,17 @@ namespace ValtaRa.Tests
             return Do("show");
         }
 
+        /// <summary>Starts the app with a stored token that the server no longer takes (as when it forgot it).</summary>
+        public static void StaleToken()
+        {
+            Platform.Run(async () =>
+            {
+                await TokenController.Instance.DeteleAll();
+                await TokenController.Instance.AddToken(new Token { access_token = "stale", expires = DateTime.Now.AddDays(14) });
+            });
+            Platform.Start();
+        }
+
         /// <summary>A new account's email address.</summary>
         public static string NewEmail() => $"user{Guid.NewGuid():N}@example.com";
 

@@ -64,8 +64,8 @@ namespace ValtaRa.Tests
         }
 
         [Theory]
-        [InlineData("MAPS", "Venue_Map.pdf")]
-        [InlineData("PUBLIC TRANSPORT", "Public_Transport.pdf")]
+        [InlineData("MAPS", "VenueMap.pdf")]
+        [InlineData("PUBLIC TRANSPORT", "PublicTransport.pdf")]
         public void ThePdfIsDownloadedIntoThePersonalFolderAndShown(string section, string file)
         {
             Phone.SignUp(Phone.NewEmail());
@@ -154,6 +154,15 @@ namespace ValtaRa.Tests
             Assert.Empty(LocalPhotos(email));
             Assert.Equal("[]", ServerPhotos(email));
             Assert.Equal(HttpStatusCode.NotFound, InAzurite(taken.Blob_Url));
+
+            // A token the server no longer takes: the sync stops, and the photo waits for the next.
+            Phone.Do("photo " + jpeg);
+            Phone.Do("tap TAKE A PICTURE");
+            Phone.StaleToken();
+            Open("PHOTOS");
+            Finish("tap SYNCRONIZE");
+            Assert.False(((CongressPhotosViewModel)Platform.TopPage.BindingContext).Progress);
+            Assert.False(Assert.Single(LocalPhotos(email)).Uploaded);
         }
 
         [Fact]

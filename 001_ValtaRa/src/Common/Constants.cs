@@ -9,8 +9,8 @@ namespace Common
     public class Constants
     {
         /// <summary>
-        /// Static initializers run in textual order, so this must stay above PdfDocInfo, which is
-        /// built from it.
+        /// Static initializers run in textual order, so this must stay above PdfDocInfo and the
+        /// other addresses built from it.
         /// </summary>
         private static string SiteServices = "https://eventapp-api.example/";
 
@@ -108,15 +108,14 @@ namespace Common
         /// </summary>
         public static string PdfDocInfo = SiteServices + "PDF/DS_Corporate_Brochure.pdf";
         /// <summary>
-        /// The text in braces is part of the literal itself: a verbatim string without $ does not
-        /// interpolate.
+        /// Built from SiteServices at initialization, like PdfDocInfo.
         /// </summary>
-        public static string PdfDocCityGuide = @"https://docs.google.com/gview?url={SiteServices}PDF/Public%20Transport.pdf&embedded=true";
+        public static string PdfDocCityGuide = $@"https://docs.google.com/gview?url={SiteServices}PDF/Public%20Transport.pdf&embedded=true";
         /// <summary>
         /// Same document as the city guide.
         /// </summary>
-        public static string PdfDocMap = @"https://docs.google.com/gview?url={SiteServices}PDF/Public%20Transport.pdf&embedded=true";
-        public const string PDFMapNew = @"https://docs.google.com/gview?url={SiteServices}PDF/MAP.pdf&embedded=true";
+        public static string PdfDocMap = $@"https://docs.google.com/gview?url={SiteServices}PDF/Public%20Transport.pdf&embedded=true";
+        public static string PDFMapNew = $@"https://docs.google.com/gview?url={SiteServices}PDF/MAP.pdf&embedded=true";
 
 
         /// <summary>

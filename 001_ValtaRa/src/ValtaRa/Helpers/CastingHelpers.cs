@@ -17,7 +17,7 @@ namespace ValtaRa.Helpers
 		{
 			var to = from as T;
 			if (to == null)
-				throw new TypeConversionException($"Cannot convert from {from.GetType()} to {typeof(T)}");
+				throw new TypeConversionException($"Cannot convert from {from?.GetType()} to {typeof(T)}");
 			return to;
 		}
 

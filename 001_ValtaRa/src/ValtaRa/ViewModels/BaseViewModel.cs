@@ -54,7 +54,7 @@ namespace ValtaRa.ViewModels
             // Null is treated as empty, which never matches, so null is invalid rather than
             // throwing.
             email = email ?? string.Empty;
-            var rg = new System.Text.RegularExpressions.Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            var rg = new System.Text.RegularExpressions.Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
 
             return rg.Match(email).Success;
         }
@@ -87,8 +87,8 @@ namespace ValtaRa.ViewModels
             _navigationService = navigationService;
             _currenPage = currentPage;
             // CongressId is captured once, at construction. Selecting another congress later does
-            // not change it, so the photo filter and the photo download query keep using the
-            // congress that was selected when this view model was built.
+            // not change it, so the photo filter, the photo post and the photo download query keep
+            // using the congress that was selected when this view model was built.
             CongressId = BaseController<Congress, CongressController>.Instance?.ItemSelected?.IdWS.ToString();
             NavigationPage.SetHasNavigationBar(currentPage, false);
             SetNavigationBarDefault();
@@ -167,7 +167,7 @@ namespace ValtaRa.ViewModels
             try
             {
                 // The response is kept in a field shared by every request method. The using block
-                // disposes it, so it must not be read after the call returns.
+                // disposes it, so after the call returns only its status may be read.
                 using (response = await client.GetAsync(url))
                 {
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -276,6 +276,12 @@ namespace ValtaRa.ViewModels
         protected async Task SaveNotesPhotos()
         {
             string sas = await GenerateSas();
+            // Without an access signature (the server refused the token) nothing can be synced.
+            if (sas == null)
+            {
+                Progress = false;
+                return;
+            }
             // The quotes are removed from the SAS response, which arrives as a JSON string, before
             // it is used as the blob URL. The same service instance is then initialised with that
             // URL.
@@ -291,13 +297,15 @@ namespace ValtaRa.ViewModels
                     ImageAssets imageAssets = new ImageAssets()
                     {
                         ApplicationUser_Id = BaseController<Login, LoginController>.Instance.CurrentLogin.UserName,
-                        Congress_Id = BaseController<Congress, CongressController>.Instance.ItemSelected.IdWS.ToString(),
+                        Congress_Id = CongressId,
                         Blob_Url = result
                     };
                     await PostRequest(Constantes.PostImage, imageAssets);
                     // A row is marked uploaded and saved only after the blob upload and the
-                    // metadata post have both completed. If either throws, the row stays pending
+                    // metadata post have both succeeded. If either fails, the row stays pending
                     // and is retried on the next sync.
+                    if (!response.IsSuccessStatusCode)
+                        continue;
                     image.Uploaded = true;
                     image.Blob_Url = result;
                     BaseController<ImageAssets, ImageAssetController>.Instance.Update(image);
@@ -322,7 +330,8 @@ namespace ValtaRa.ViewModels
                     });
                 }
             };
-            // Progress is cleared only when the whole sync finishes. An exception leaves it set.
+            // Progress is cleared when the whole sync finishes (or, above, cannot start). An
+            // exception leaves it set.
             Progress = false;
         }
 

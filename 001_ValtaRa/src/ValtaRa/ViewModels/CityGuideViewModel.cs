@@ -64,9 +64,8 @@ namespace ValtaRa.ViewModels
             // stays null, so any binding to it does nothing there.
             if (IsiOS)
             {
-                // This builds a new command object on every visit to the page; the bound control
-                // picks up the new one only if the property raises no change, so it relies on
-                // being set before the view reads it.
+                // This builds a new command object on every visit to the page; the property raises
+                // a change, so the bound control picks up the new one.
                 CurrentLocation = new Command(async () =>
                 {
                     try
@@ -245,7 +244,8 @@ namespace ValtaRa.ViewModels
 
         public ICommand CloseDetalle { get; set; }
 
-        public ICommand CurrentLocation { get; set; }
+        private ICommand _currentLocation;
+        public ICommand CurrentLocation { get => _currentLocation; set => SetProperty(ref _currentLocation, value); }
 
         public bool IsiOS => Device.OS == TargetPlatform.iOS;
 

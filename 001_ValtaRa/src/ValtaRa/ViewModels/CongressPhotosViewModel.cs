@@ -74,6 +74,12 @@ namespace ValtaRa.ViewModels
                 string url = image.Blob_Url;
                 Progress = true;
                 var accessToken = await GenerateSas();
+                // Without an access signature (the server refused the token) the photo is kept.
+                if (accessToken == null)
+                {
+                    Progress = false;
+                    return;
+                }
                 Images.Remove(image);
                 // The token comes back wrapped in quotes, so they are stripped before it is used
                 // as the storage address.
@@ -106,7 +112,7 @@ namespace ValtaRa.ViewModels
                 Progress = true;
                 await SaveNotesPhotos();
                 LoadLocal();
-                GetNote();
+                Note = GetNote()?.Comment;
             });
 
             BackCommand = new Command(async () => await BackNavigate());

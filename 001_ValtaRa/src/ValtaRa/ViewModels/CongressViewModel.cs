@@ -34,11 +34,11 @@ namespace ValtaRa.ViewModels
         private void LoadData()
         {
             // The list comes from the web service filtered by type, and the continuation runs off
-            // the calling thread once the download ends.
+            // the calling thread once the download ends. The page shows busy while it downloads.
+            IsBusy = true;
             GetDataWS<Congress>($"{Constantes.ServiceCongressTypes}{typeCongress}")
                 .ContinueWith(async task =>
                 {
-                    IsBusy = true;
                     List<Congress> list = await task;
                     foreach (Congress o in list)
                     {

@@ -202,7 +202,7 @@ namespace ValtaRa.ViewModels
                 }
             }
 
-            var url = $"{Constantes.ServiceSendEmail}{email}&documents={str}&fullname={name}&congressId={congressId}";
+            var url = $"{Constantes.ServiceSendEmail}{Uri.EscapeDataString(email)}&documents={str}&fullname={Uri.EscapeDataString(name)}&congressId={congressId}";
             // Fire-and-forget. The UI is updated from the background task when the post completes.
             Task.Run(() => sendEmail(url));
         }
@@ -210,10 +210,11 @@ namespace ValtaRa.ViewModels
         {
             try
             {
-                // Any completed HTTP response counts as success. Only exceptions lead to the error
-                // alert.
+                // Only a success status counts as sent; any other status, like an exception, leads
+                // to the error alert.
                 using (response = await client.PostAsync(url, new StringContent(string.Empty)))
                 {
+                    response.EnsureSuccessStatusCode();
                     UserDialogs.Instance.HideLoading();
                     // The assignment also stores the message in TextAlert, and its value is what
                     // gets passed to ShowAlert.

@@ -171,11 +171,11 @@ namespace ValtaRa.ViewModels
                     FirstName = FirstName,
                     LastName = LastName,
                     UserName = Email,
-                    PassWord = Password
+                    PassWord = string.IsNullOrEmpty(Password) ? LoginController.Instance.CurrentLogin.PassWord : Password
                 };
 
-                // A new token is requested with the submitted email and password, since either may
-                // have just changed.
+                // A new token is requested with the submitted email and password (the stored one when
+                // the fields were left empty), since either may have just changed.
                 await GetToken(login);
                 // The push tag is removed and re-sent so notifications follow the account's
                 // current user name.
@@ -327,7 +327,8 @@ namespace ValtaRa.ViewModels
             // server answers.
             OneSignal.Current.DeleteTag("email");
             var response = await DeleteRequest(Constantes.DeleteAccount, new FormUrlEncodedContent(formContent));
-            if (response != "\"\"")
+            // The server answers true once the account is deleted; only then is the user logged out.
+            if (response == "true")
             {
                 LogoutCommand.Execute(null);
             }

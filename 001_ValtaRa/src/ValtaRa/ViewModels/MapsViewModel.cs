@@ -33,9 +33,9 @@ namespace ValtaRa.ViewModels
             base.OnNavigatedTo(parameters);
             // CongressController.Instance.ItemSelected must be set before navigating here. The
             // continuation may run off the UI thread, so PdfPath is set via the main thread, and
-            // only when a map was found.
+            // only when a map was found and downloaded.
             GetMaps(CongressController.Instance.ItemSelected.IdWS.ToString()).ContinueWith(e=> {
-                if (e.IsCompleted)
+                if (!e.IsFaulted)
                 {
                     Device.BeginInvokeOnMainThread(()=> {
                         if (!string.IsNullOrEmpty(_url))
@@ -49,19 +49,24 @@ namespace ValtaRa.ViewModels
         /// <summary>
         /// Only the first map returned is used. It is saved under the text after the last '/' in
         /// its URL, so a URL ending in /maps/hall.pdf becomes hall.pdf in PersonalFolder. _url then
-        /// holds that local path.
+        /// holds the local path that the downloader gives.
         /// </summary>
         public async Task GetMaps(string congressId)
         { 
             UserDialogs.Instance.ShowLoading("Waiting...");
-            var response = await GetDataWS<Maps>($"{Constantes.GetCongressMaps}{congressId}");
-            _url=response.FirstOrDefault()?.Url;
-            if (!string.IsNullOrEmpty(_url))
+            try
             {
-                await DependencyService.Get<IDownloader>().DownloadFile(_url, _url.Substring(_url.LastIndexOf('/') + 1), false);
-                _url = System.IO.Path.Combine(DependencyService.Get< IDownloader>().PersonalFolder, _url.Substring(_url.LastIndexOf('/')+1));
+                var response = await GetDataWS<Maps>($"{Constantes.GetCongressMaps}{congressId}");
+                _url=response.FirstOrDefault()?.Url;
+                if (!string.IsNullOrEmpty(_url))
+                {
+                    _url = await DependencyService.Get<IDownloader>().DownloadFile(_url, _url.Substring(_url.LastIndexOf('/') + 1), false);
+                }
             }
-            UserDialogs.Instance.HideLoading();
+            finally
+            {
+                UserDialogs.Instance.HideLoading();
+            }
         }
         public Command Backcommand { get; set; }
     }

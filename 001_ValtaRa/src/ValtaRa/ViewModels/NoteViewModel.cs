@@ -24,7 +24,8 @@ namespace ValtaRa.ViewModels
         {
             _navigationService = navigationService;
             // The server load is started without awaiting it. The local note is read just below,
-            // and Note is replaced again when the server reply arrives.
+            // and Note is replaced again when the server reply arrives, unless the user has
+            // changed it meanwhile.
             if (!CheckInternetAcces())
             {
                 ShowAlert("Information", "An internet connection is required", "Ok");
@@ -50,6 +51,7 @@ namespace ValtaRa.ViewModels
             string noteServer = await  GetString(string.Format("{0}?applicationUser_Id={1}&congress_id={2}",Constantes.NoteServer, 
                 LoginController.Instance.CurrentLogin.UserName, CongressController.Instance.ItemSelected.IdWS),false);
             Notes note = GetNote();
+            string shown = note?.Comment;
             // The server sends the text "null" when the user has no note. Otherwise the JSON
             // string is read into the note's text before storing.
             if (note != null && noteServer != "null")
@@ -66,7 +68,8 @@ namespace ValtaRa.ViewModels
                     UserId = LoginController.Instance.CurrentLogin.UserName
                 });
             }
-            Note = GetNote()?.Comment;
+            if (Note == shown)
+                Note = GetNote()?.Comment;
         }
 
         private Notes GetNote()

@@ -25,30 +25,35 @@ namespace ValtaRa.ViewModels
 
         /// <summary>
         /// Fetches the transport document URL for the congress and downloads it into the personal
-        /// folder, named after the last URL segment. _url then holds the local path, or stays null
-        /// or empty when there is none.
+        /// folder, named after the last URL segment. _url then holds the local path that the
+        /// downloader gives, or stays null or empty when there is none.
         /// </summary>
         public async Task GetTransport(string congressId)
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading("Waiting...");
-            var response = await GetDataWS<Transports>(string.Format("{0}{1}", Constantes.GetCongressTransport, congressId));
-            _url = response.FirstOrDefault()?.Url;
-            if (!string.IsNullOrEmpty(_url))
+            try
             {
-                await DependencyService.Get<IDownloader>().DownloadFile(_url, _url.Substring(_url.LastIndexOf('/') + 1),false);
-                _url = System.IO.Path.Combine(DependencyService.Get<IDownloader>().PersonalFolder, _url.Substring(_url.LastIndexOf('/') + 1));
+                var response = await GetDataWS<Transports>(string.Format("{0}{1}", Constantes.GetCongressTransport, congressId));
+                _url = response.FirstOrDefault()?.Url;
+                if (!string.IsNullOrEmpty(_url))
+                {
+                    _url = await DependencyService.Get<IDownloader>().DownloadFile(_url, _url.Substring(_url.LastIndexOf('/') + 1),false);
+                }
             }
-            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            finally
+            {
+                Acr.UserDialogs.UserDialogs.Instance.HideLoading();
+            }
         }
 
 
         public override async void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            // The PDF page is signalled only when a URL was found. The message is sent from the
-            // continuation, which may not run on the main thread.
+            // The PDF page is signalled only when a URL was found and downloaded. The message is
+            // sent from the continuation, which may not run on the main thread.
             await GetTransport(CongressController.Instance.ItemSelected.IdWS.ToString()).ContinueWith(task => {
-                if (_url != null) 
+                if (!task.IsFaulted && _url != null)
                 {
                     MessagingCenter.Send(_url, "LoadCityPdf");
                 }

@@ -46,33 +46,40 @@ namespace ValtaRa.ViewModels
         private async Task LoadLocalData()
         {
             UserDialogs.Instance.ShowLoading("Waiting...");
-            IsBusy = true;
-            await UpdateLocalStore();
-
-            WorkShops = await WorkShopsController.Instance.GetWorkShops();
-            if (WorkShops != null && WorkShops.Count() > 0)
+            // The loading dialog and the busy flag are cleared even when the sync throws.
+            try
             {
-                // Groups workshops by day. Every member gets the group's total EventCount, and
-                // SouldOut is set only when all of that day's workshops are sold out. The first of
-                // each group then stands for the day. For example, counts of 2 and 3 on one day
-                // give one entry with Count 5.
-                var WorkShopList = WorkShops.GroupBy(c => new { c.Month, c.Day, c.MonthYear }).ToList();
+                IsBusy = true;
+                await UpdateLocalStore();
+
+                WorkShops = await WorkShopsController.Instance.GetWorkShops();
+                if (WorkShops != null && WorkShops.Count() > 0)
+                {
+                    // Groups workshops by day. Every member gets the group's total EventCount, and
+                    // SouldOut is set only when all of that day's workshops are sold out. The first of
+                    // each group then stands for the day. For example, counts of 2 and 3 on one day
+                    // give one entry with Count 5.
+                    var WorkShopList = WorkShops.GroupBy(c => new { c.Month, c.Date, c.MonthYear }).ToList();
 
                
-                foreach (var item in WorkShopList)
-                {
-                    foreach (var wsCount in item)
+                    foreach (var item in WorkShopList)
                     {
-                        wsCount.Count = item.Sum(c => c.EventCount);
-                        wsCount.SouldOut = item.All(c => c.SouldOut);
+                        foreach (var wsCount in item)
+                        {
+                            wsCount.Count = item.Sum(c => c.EventCount);
+                            wsCount.SouldOut = item.All(c => c.SouldOut);
+                        }
+
                     }
+                    WorkShops = WorkShopList.Select(c => c.FirstOrDefault()).ToList();
 
                 }
-                WorkShops = WorkShopList.Select(c => c.FirstOrDefault()).ToList();
-
             }
-            IsBusy = false;
-            UserDialogs.Instance.HideLoading();
+            finally
+            {
+                IsBusy = false;
+                UserDialogs.Instance.HideLoading();
+            }
 
         }
 

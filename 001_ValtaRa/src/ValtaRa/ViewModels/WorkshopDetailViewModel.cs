@@ -123,7 +123,8 @@ namespace ValtaRa.ViewModels
                 return;
             }
             // Joined was captured when the popup opened, so it chooses leave or join; the server
-            // change comes first and the calendar change after it.
+            // change comes first and the calendar change after it (for a join, only once the
+            // server took it).
             Device.BeginInvokeOnMainThread(async () => 
             {
               if (Joined)
@@ -131,9 +132,8 @@ namespace ValtaRa.ViewModels
                   await RemoveRowData();
                   RemoveEvent();
               }
-              else
+              else if (await AddRowData())
               {
-                  await AddRowData();
                   AddEvent(timeBefore);
               }
               // The list is reloaded after the change so the joined state shown matches the local
@@ -205,7 +205,7 @@ namespace ValtaRa.ViewModels
 
         private bool IsBackCommandExecuting { get; set; }
 
-        private async Task AddRowData()
+        private async Task<bool> AddRowData()
         {
             var baseObj = new UserWorkShop()
             {
@@ -230,6 +230,7 @@ namespace ValtaRa.ViewModels
                     baseObj.IdUser = baseObj.UserName;
                     BaseController<WorkShop, WorkShopsController>.Instance.JoinworkShop(baseObj);
                 }
+                return response.IsSuccessStatusCode;
             }
         }
 

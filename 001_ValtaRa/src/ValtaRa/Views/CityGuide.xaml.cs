@@ -22,8 +22,8 @@ namespace ValtaRa.Views
     public partial class CityGuide : ContentPage
     {
         /// <summary>
-        /// Holds the page that currently owns the BuildMap subscription, so a newly built page can
-        /// remove the previous page's handler before subscribing its own.
+        /// Holds the page that currently owns the BuildMap and MoveMap subscriptions, so a newly
+        /// built page can remove the previous page's handlers before subscribing its own.
         /// </summary>
         static CityGuide currentCityGuide;
         /// <summary>
@@ -47,6 +47,7 @@ namespace ValtaRa.Views
             // without it each new CityGuide would add another handler and pins would be fetched
             // and added once per page ever built.
             MessagingCenter.Unsubscribe<string>(currentCityGuide, nameof(MessageKey.BuildMap));
+            MessagingCenter.Unsubscribe<string>(currentCityGuide, nameof(MessageKey.MoveMap));
             currentCityGuide = this;
             MessagingCenter.Subscribe<string>(currentCityGuide, nameof(MessageKey.BuildMap), (obj) =>
             {
@@ -106,8 +107,8 @@ namespace ValtaRa.Views
                      }
                  });
             });
-            // Subscribed with this page rather than currentCityGuide and never unsubscribed here,
-            // so earlier pages keep responding to MoveMap.
+            // Subscribed with this page, which is currentCityGuide now, so the next page built
+            // removes it as it does for BuildMap.
             MessagingCenter.Subscribe<string>(this, nameof(MessageKey.MoveMap), async (string obj) =>
             {
                 var locator = CrossGeolocator.Current;
@@ -115,8 +116,15 @@ namespace ValtaRa.Views
                 locator.DesiredAccuracy = 50;
                 if (locator.IsGeolocationEnabled)
                 {
-                    var positionCurrent = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(1000));
-                    MapView.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(positionCurrent.Latitude, positionCurrent.Longitude), Distance.FromMiles(1)));
+                    try
+                    {
+                        var positionCurrent = await locator.GetPositionAsync(TimeSpan.FromMilliseconds(1000));
+                        MapView.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(positionCurrent.Latitude, positionCurrent.Longitude), Distance.FromMiles(1)));
+                    }
+                    catch (Exception)
+                    {
+                        // No fix in time (or none at all): the map stays where it is.
+                    }
                 }
             });
         }
