@@ -37,7 +37,7 @@ namespace MyCompanion.Droid.Services
                 return null;
             var blob = container.GetBlockBlobReference(Path.GetFileName(url));
             var path = Path.Combine(DependencyService.Get<IDownloader>().PictureFolder, Path.GetFileName(url));
-            using (var fileStream = File.OpenWrite(path))
+            using (var fileStream = File.Create(path))
                 await blob.DownloadToStreamAsync(fileStream);
             return path;
         }

@@ -20,7 +20,7 @@ namespace MyCompanion.Droid.Services
 
         public Task<ImageSource> LoadDownloadedImage(string imageName, int requestedImageHeight, int requestedImageWidth)
         {
-            // The requested size is not used, as on Android.
+            // The requested size is not used: the screen shows the file by name.
             return Task.FromResult(ImageSource.FromFile(Path.Combine(PersonalFolder, imageName)));
         }
 

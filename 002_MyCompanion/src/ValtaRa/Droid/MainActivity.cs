@@ -75,10 +75,6 @@ namespace ValtaRa.Droid
             Plugin.Permissions.PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-
-            // The permissions result is forwarded twice, before and after the base call, so its
-            // handlers run twice.
-            Plugin.Permissions.PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
         /// <summary>

@@ -23,10 +23,18 @@ namespace MyCompanion.Droid.ControlsRenderer
         {
             base.OnElementChanged(e);
             var view = (e.OldElement ?? e.NewElement);
-            // Handlers are attached on every element change, so a reused renderer fires each tap
-            // more than once.
-            Control.LongClick += Control_LongClick;
-            Control.Click += Control_Click;
+            // The old element's handlers are removed before the new element's are attached, so a
+            // reused renderer fires each tap once and a released one holds none.
+            if (e.OldElement != null)
+            {
+                Control.LongClick -= Control_LongClick;
+                Control.Click -= Control_Click;
+            }
+            if (e.NewElement != null)
+            {
+                Control.LongClick += Control_LongClick;
+                Control.Click += Control_Click;
+            }
 
         }
 

@@ -11,6 +11,8 @@ namespace MyCompanion.Droid.ControlsRenderer
 {
     public class ExtendedWebView : WebViewRenderer
     {
+        string loadedPath;
+
         public ExtendedWebView(Context context) : base(context)
         {
         }
@@ -34,6 +36,12 @@ namespace MyCompanion.Droid.ControlsRenderer
             var custom = Element as CustomWebView;
 
             Control.Settings.AllowUniversalAccessFromFileURLs = true;
+
+            // Only a new path is loaded; other property changes (size, visibility, layout) keep
+            // the document as it is.
+            if (custom.PdfPath == loadedPath)
+                return;
+            loadedPath = custom.PdfPath;
 
             // The path has ".pdf" removed and slashes encoded, so "docs/a.pdf" becomes "docs%2Fa";
             // an absolute path is used as given.
@@ -63,28 +71,14 @@ namespace MyCompanion.Droid.ControlsRenderer
     }
     public class CustomWebViewclient:Android.Webkit.WebViewClient
     {
-        /// <summary>
-        /// This field is static and shared across all web views, and it holds the last url sent to
-        /// an external app.
-        /// </summary>
-        static string firstUrl = "";
-
         public override bool ShouldOverrideUrlLoading(Android.Webkit.WebView view, Android.Webkit.IWebResourceRequest request)
         {
-            // Each url is handed to an external app once, and repeat or in-page navigations are
-            // blocked.
-            if (firstUrl != request.Url.ToString())
-            {
-                var intent = new Intent(Intent.ActionView);
-                intent.SetData(Android.Net.Uri.Parse(request.Url.ToString()));
-                firstUrl = request.Url.ToString();
-                Forms.Context.StartActivity(intent);
-                return true;
-            }
-            else
-            {
-                return true;
-            }
+            // Each link tapped is handed to an external app, every time; the web view itself
+            // never navigates away.
+            var intent = new Intent(Intent.ActionView);
+            intent.SetData(Android.Net.Uri.Parse(request.Url.ToString()));
+            Forms.Context.StartActivity(intent);
+            return true;
         }
     }
 }

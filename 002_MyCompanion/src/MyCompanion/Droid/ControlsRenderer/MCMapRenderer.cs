@@ -66,9 +66,9 @@ namespace MyCompanion.Droid.ControlsRenderer
             base.OnElementChanged(e);
 
 
-            if (e.OldElement != null)
+            // map is assigned in OnMapReady, so it is null here if the map was never ready.
+            if (e.OldElement != null && map != null)
             {
-                // map is assigned in OnMapReady, so it is null here if the map was never ready.
                 map.InfoWindowClick -= OnInfoWindowClick;
             }
 
@@ -86,7 +86,7 @@ namespace MyCompanion.Droid.ControlsRenderer
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-
+            base.OnElementPropertyChanged(sender, e);
 
             var map = (CMap)sender;
             if (map != null)

@@ -34,13 +34,12 @@ namespace MyCompanion.Droid.Services
                 return null;
             }
 
-            // The local copy keeps the blob's name, and OpenWrite keeps any old bytes past the new
-            // length.
+            // The local copy keeps the blob's name; Create truncates an older, longer copy.
             var blob = container.GetBlockBlobReference(Path.GetFileName(url));
 
             var path = DependencyService.Get<Common.Interfaces.IDownloader>().PictureFolder;
             path = Path.Combine(path, Path.GetFileName(url));
-            using (var fileStream = File.OpenWrite(path))
+            using (var fileStream = File.Create(path))
             {
                 await blob.DownloadToStreamAsync(fileStream);
             }

@@ -43,32 +43,32 @@ namespace MyCompanion.Droid.Services
             Byte[] data;
             try
             {
-                // Failed downloads are logged and swallowed, so the caller cannot tell a failure
-                // from a success.
+                // Failed downloads are logged and passed on to the caller.
                 data = await client.DownloadDataTaskAsync(uri);
             }
             catch (TaskCanceledException e)
             {
                 Console.WriteLine("Task Canceled!");
-                return;
+                throw;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                return;
+                throw;
             }
 
             try
             {
                 
                 // OpenOrCreate does not truncate, but this point is reached only when the file did
-                // not exist.
-                FileStream fs = new FileStream(localPath, FileMode.OpenOrCreate);
-                await fs.WriteAsync(data, 0, data.Length);
-                fs.Close();
+                // not exist. The file is closed even when the write fails.
+                using (FileStream fs = new FileStream(localPath, FileMode.OpenOrCreate))
+                    await fs.WriteAsync(data, 0, data.Length);
             }
             catch (Exception e)
             {
+                // A partial file would be taken as downloaded next time.
+                File.Delete(localPath);
                 throw;
             }
 
@@ -82,9 +82,8 @@ namespace MyCompanion.Droid.Services
 
             // The first pass only reads the dimensions into options; it returns no pixels.
             await BitmapFactory.DecodeFileAsync(localPath, options);
-            // A sample size of 1 means the full resolution is loaded, and the requested height and
-            // width are never used.
-            options.InSampleSize = 1;
+            // The image is loaded scaled down to about the requested height and width.
+            options.InSampleSize = GalleryViewer.CalculateInSampleSize(options, requestedImageWidth, requestedImageHeight);
 
             // Decode bitmap with inSampleSize set
             options.InJustDecodeBounds = false;

@@ -79,6 +79,11 @@ namespace MyCompanion.Droid.Services
                 Bitmap resizedBitmap = Bitmap.CreateScaledBitmap(originalImage, (int)width, (int)height, false);
 
                 resizedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
+                // Both bitmaps' native pixels are released once the JPEG is written.
+                resizedBitmap.Recycle();
+                originalImage.Recycle();
+                resizedBitmap.Dispose();
+                originalImage.Dispose();
                 return ms.ToArray();
             }
         }

@@ -44,9 +44,8 @@ namespace MyCompanion.Droid.Services
 
         public void SaveImage(Stream memory, string file)
         {
-            // OpenOrCreate does not truncate, so a shorter image leaves the old file's tail in
-            // place.
-            using (FileStream fs = new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            // Create truncates an existing file, so no tail of an older, longer image is left.
+            using (FileStream fs = new FileStream(file, FileMode.Create, FileAccess.ReadWrite))
             {
                 // The whole stream is read from its current position in one call, so the stream
                 // must be seekable and able to report its Length.
