@@ -75,14 +75,7 @@ namespace ValtaRa.Tests
         public void TheAppStaysSignedInWhileTheTokenRunsMoreThanADay(int hoursLeft, bool signedIn)
         {
             SignUp();
-            Platform.Run(async () =>
-            {
-                var token = TokenController.Instance.GetToken();
-                await TokenController.Instance.DeteleAll();
-                await TokenController.Instance.AddToken(new Token { access_token = token, expires = DateTime.Now.AddHours(hoursLeft) });
-            });
-
-            Platform.Start();
+            Phone.StartWithToken(TokenController.Instance.GetToken(), DateTime.Now.AddHours(hoursLeft));
             Assert.Equal(signedIn ? typeof(HomeView) : typeof(LoginView), Platform.TopPage.GetType());
             Assert.Equal(signedIn, LoginController.Instance.CurrentLogin != null);
         }

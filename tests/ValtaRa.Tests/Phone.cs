@@ -50,16 +50,19 @@ namespace ValtaRa.Tests
             return Do("show");
         }
 
-        /// <summary>Starts the app with a stored token that the server no longer takes (as when it forgot it).</summary>
-        public static void StaleToken()
+        /// <summary>Starts the app with that token stored in place of the one it had.</summary>
+        public static void StartWithToken(string token, DateTime expires)
         {
             Platform.Run(async () =>
             {
                 await TokenController.Instance.DeteleAll();
-                await TokenController.Instance.AddToken(new Token { access_token = "stale", expires = DateTime.Now.AddDays(14) });
+                await TokenController.Instance.AddToken(new Token { access_token = token, expires = expires });
             });
             Platform.Start();
         }
+
+        /// <summary>Starts the app with a stored token that the server no longer takes (as when it forgot it).</summary>
+        public static void StaleToken() => StartWithToken("stale", DateTime.Now.AddDays(14));
 
         /// <summary>A new account's email address.</summary>
         public static string NewEmail() => $"user{Guid.NewGuid():N}@example.com";
