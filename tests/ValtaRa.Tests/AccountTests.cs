@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
 using MyCompanion.DataBase;
 using MyCompanion.DataBase.Controllers;
+using MyCompanion.Helper;
 using ValtaRa.Droid;
 using ValtaRa.Views;
 using Xunit;
@@ -125,8 +128,11 @@ namespace ValtaRa.Tests
         [Fact]
         public void DeletingTheAccountRemovesItFromTheServer()
         {
+            // A deletion the server refuses (it forgot the token, and a password reset asked on
+            // another phone keeps the app from signing in again) keeps the user signed in.
             var email = SignUp();
-            // A deletion the server refuses (it no longer takes the token) keeps the user signed in.
+            using (var otherPhone = new HttpClient())
+                otherPhone.Send(new HttpRequestMessage(HttpMethod.Post, Constantes.PostResetPassword) { Content = new FormUrlEncodedContent(new[] { KeyValuePair.Create("email", email) }) });
             Phone.StaleToken();
             Phone.Do("tap PROFILE");
             Phone.Do("tap DELETE ACCOUNT");
@@ -134,9 +140,11 @@ namespace ValtaRa.Tests
             Assert.IsType<HomeView>(Platform.TopPage);
             Assert.NotNull(LoginController.Instance.CurrentLogin);
 
-            Platform.Start();
+            // With a token the server forgot, the profile signs in again and the deletion carries
+            // the new token.
+            email = SignUp();
+            Phone.StaleToken();
             Phone.Do("tap PROFILE");
-            Shows("Lovelace");
             Assert.Contains("Do you want to delete your account?", Phone.Do("tap DELETE ACCOUNT"));
             Assert.DoesNotContain("Do you want to delete your account?", Phone.Do("tap CANCEL"));
             Phone.Do("tap DELETE ACCOUNT");

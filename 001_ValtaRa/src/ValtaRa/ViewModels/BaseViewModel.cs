@@ -368,6 +368,8 @@ namespace ValtaRa.ViewModels
                     // row is kept. The login table is handled the same way below.
                     await BaseController<Token, TokenController>.Instance.DeteleAll();
                     await BaseController<Token, TokenController>.Instance.AddToken(resultToken);
+                    // This client's later requests carry the new token, not one the server refused.
+                    client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", resultToken.access_token);
                     // Connected is set before the user is stored, so the saved row records the
                     // session as connected.
                     user.Connected = true;
