@@ -131,8 +131,7 @@ namespace ValtaRa.Tests
             // A deletion the server refuses (it forgot the token, and a password reset asked on
             // another phone keeps the app from signing in again) keeps the user signed in.
             var email = SignUp();
-            using (var otherPhone = new HttpClient())
-                otherPhone.Send(new HttpRequestMessage(HttpMethod.Post, Constantes.PostResetPassword) { Content = new FormUrlEncodedContent(new[] { KeyValuePair.Create("email", email) }) });
+            Phone.Server.Send(new HttpRequestMessage(HttpMethod.Post, Constantes.PostResetPassword) { Content = new FormUrlEncodedContent(new[] { KeyValuePair.Create("email", email) }) });
             Phone.StaleToken();
             Phone.Do("tap PROFILE");
             Phone.Do("tap DELETE ACCOUNT");

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using MyCompanion.DataBase;
 using MyCompanion.DataBase.Controllers;
 using ValtaRa.Controllers;
@@ -16,6 +17,9 @@ namespace ValtaRa.Tests
     public static class Phone
     {
         static readonly Finger Finger = new Finger();
+
+        /// <summary>The back end that ./test starts, reached as another phone would reach it.</summary>
+        public static readonly HttpClient Server = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("VALTARA_SERVICES")) };
 
         static Phone()
         {

@@ -17,7 +17,6 @@ namespace ValtaRa.Tests
     /// <summary>The current congress's tools: maps, public transport, city guide, notes and photos.</summary>
     public class ToolTests
     {
-        static readonly HttpClient Server = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("VALTARA_SERVICES")) };
         static string Personal => Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
         /// <summary>From HOME, the current congress's menu, then the section.</summary>
@@ -53,14 +52,14 @@ namespace ValtaRa.Tests
 
         static ImageAssets[] LocalPhotos(string email) => ImageAssetController.Instance.FilterForUserAndCongress(email, "1").ToArray();
 
-        static string ServerPhotos(string email) => Server.GetStringAsync($"api/ImagesAsset?applicationUser_Id={email}&congress_id=1").Result;
+        static string ServerPhotos(string email) => Phone.Server.GetStringAsync($"api/ImagesAsset?applicationUser_Id={email}&congress_id=1").Result;
 
         static HttpStatusCode InAzurite(string blobUrl)
         {
             var access = new HttpRequestMessage(HttpMethod.Get, "Api/BlobAccess");
             access.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", TokenController.Instance.GetToken());
-            var sas = JsonConvert.DeserializeObject<string>(Server.Send(access).Content.ReadAsStringAsync().Result);
-            return Server.GetAsync(blobUrl + sas.Substring(sas.IndexOf('?'))).Result.StatusCode;
+            var sas = JsonConvert.DeserializeObject<string>(Phone.Server.Send(access).Content.ReadAsStringAsync().Result);
+            return Phone.Server.GetAsync(blobUrl + sas.Substring(sas.IndexOf('?'))).Result.StatusCode;
         }
 
         [Theory]

@@ -19,8 +19,6 @@ namespace ValtaRa.Tests
     /// 111-112, day 2 workshops 12 and 13 with one session each, 121 full and 131 with one place).</summary>
     public class WorkshopTests
     {
-        static readonly HttpClient Http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("VALTARA_SERVICES")) };
-
         static DateTime Day(int offset) => DateTime.Today.AddDays(offset);
 
         static string Upper(int offset, string format) => Day(offset).ToString(format, CultureInfo.InvariantCulture).ToUpper();
@@ -34,16 +32,16 @@ namespace ValtaRa.Tests
         /// <summary>The device calendar's events as `calendar` lists them.</summary>
         static string[] Calendar() => Phone.Do("calendar").Split('\n').Where(l => l.Contains("(reminder")).Select(l => l.Trim()).ToArray();
 
-        static JArray Get(string path) => JArray.Parse(Http.GetStringAsync(path).Result);
+        static JArray Get(string path) => JArray.Parse(Phone.Server.GetStringAsync(path).Result);
 
         static int Remaining(int workshop, int session) => (int)Get($"api/WorkShopDetail/{workshop}").Single(s => (int)s["Id"] == session)["Remaining"];
 
         static JArray Joins(string email) => Get("api/UserWorkShop?id=" + Uri.EscapeDataString(email));
 
-        static int JoinOnServer(string email, int session) => int.Parse(Http.PostAsync("api/UserWorkShop", new FormUrlEncodedContent(new Dictionary<string, string>
+        static int JoinOnServer(string email, int session) => int.Parse(Phone.Server.PostAsync("api/UserWorkShop", new FormUrlEncodedContent(new Dictionary<string, string>
             { ["user"] = email, ["idDetail"] = session.ToString(), ["reminder"] = "5" })).Result.Content.ReadAsStringAsync().Result);
 
-        static void LeaveOnServer(int join) => Http.PostAsync($"api/UserWorkShop/{join}", null).Wait();
+        static void LeaveOnServer(int join) => Phone.Server.PostAsync($"api/UserWorkShop/{join}", null).Wait();
 
         /// <summary>A new account on the current congress's menu.</summary>
         static string OpenMenu()
