@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ValtaRa.Tests
 {
-    // Issue 5: the account jobs, from the sign-in page as a user does them.
+    // The account jobs, from the sign-in page as a user does them.
     public class AccountTests
     {
         const string Form = "tap Create an account;type First name=Ada;type Last name=Lovelace;type Password=secret1;pick Finland;";

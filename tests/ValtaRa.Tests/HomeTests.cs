@@ -112,7 +112,7 @@ namespace ValtaRa.Tests
             Assert.Contains($"{congress.StartDate:MMM}\n", screen);
             Assert.Contains(name.ToUpper(), screen);
             Assert.Contains($"From {congress.StartDate:MM/dd/yyyy} to {congress.EndDate:MM/dd/yyyy}", screen);
-            Platform.Run(() => CongressController.Instance.DeteleAll());
+            Platform.Run(() => CongressController.Instance.DeleteAll());
             Phone.Do("refresh");
             Assert.Equal(name, Assert.Single(CongressController.Instance.GetCongress()).Name);
         }

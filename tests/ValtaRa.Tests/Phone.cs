@@ -37,16 +37,16 @@ namespace ValtaRa.Tests
         {
             Platform.Run(() =>
             {
-                TokenController.Instance.DeteleAll();
-                LoginController.Instance.DeteleAll();
-                NewsController.Instance.DeteleAll();
-                WorkShopsController.Instance.DeteleAll();
-                WorkShopsDetailController.Instance.DeteleAll();
-                CongressController.Instance.DeteleAll();
-                NotesController.Instance.DeteleAll();
-                ImageAssetController.Instance.DeteleAll();
-                UserInfoController.Instance.DeteleAll();
-                CalendarEventsController.Instance.DeteleAll();
+                TokenController.Instance.DeleteAll();
+                LoginController.Instance.DeleteAll();
+                NewsController.Instance.DeleteAll();
+                WorkShopsController.Instance.DeleteAll();
+                WorkShopsDetailController.Instance.DeleteAll();
+                CongressController.Instance.DeleteAll();
+                NotesController.Instance.DeleteAll();
+                ImageAssetController.Instance.DeleteAll();
+                UserInfoController.Instance.DeleteAll();
+                CalendarEventsController.Instance.DeleteAll();
             });
             // A new process: no congress chosen.
             Platform.Run(() => CongressController.Instance.ItemSelected = null);
@@ -59,7 +59,7 @@ namespace ValtaRa.Tests
         {
             Platform.Run(async () =>
             {
-                await TokenController.Instance.DeteleAll();
+                await TokenController.Instance.DeleteAll();
                 await TokenController.Instance.AddToken(new Token { access_token = token, expires = expires });
             });
             Platform.Start();

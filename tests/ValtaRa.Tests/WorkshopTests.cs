@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ValtaRa.Tests
 {
-    /// <summary>Issue 7: the workshops of the current congress (seed: day 0 sessions 101-103, day 1
+    /// <summary>The workshops of the current congress (seed: day 0 sessions 101-103, day 1
     /// 111-112, day 2 workshops 12 and 13 with one session each, 121 full and 131 with one place).</summary>
     public class WorkshopTests
     {
@@ -206,7 +206,7 @@ namespace ValtaRa.Tests
                 details.AddWSDetail(stale);
                 details.AddWSDetail(new WorkShopDetail { IdWorkShop = 10, IDWS = 999, Title = "Dropped" });
                 details.AddWSDetail(new WorkShopDetail { IdWorkShop = 77, IDWS = 998, Title = "Other day" });
-                WorkShopsController.Instance.JoinworkShop(new UserWorkShop { IdUser = email, IdDetailWorkShop = 102, IDWS = 555 });
+                WorkShopsController.Instance.JoinWorkShop(new UserWorkShop { IdUser = email, IdDetailWorkShop = 102, IDWS = 555 });
             });
             var join = JoinOnServer(email, 111);
             try

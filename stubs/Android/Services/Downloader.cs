@@ -24,13 +24,13 @@ namespace MyCompanion.Droid.Services
             return Task.FromResult(ImageSource.FromFile(Path.Combine(PersonalFolder, imageName)));
         }
 
-        public async Task<string> DownloadFile(string requestUri, string filename, bool dowload = false)
+        public async Task<string> DownloadFile(string requestUri, string filename, bool download = false)
         {
             // "%" and "-" are stripped, so "my-file%20.pdf" becomes "myfile20.pdf".
             filename = filename?.Trim()?.Replace("%", "")?.Replace("-", "");
             var localPath = Path.Combine(PersonalFolder, filename);
-            // The file is downloaded when it is missing or when dowload forces a refresh.
-            if (!File.Exists(localPath) | dowload)
+            // The file is downloaded when it is missing or when download forces a refresh.
+            if (!File.Exists(localPath) | download)
                 File.WriteAllBytes(localPath, await Client.GetByteArrayAsync(requestUri));
             return localPath;
         }

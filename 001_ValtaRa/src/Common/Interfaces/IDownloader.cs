@@ -10,7 +10,7 @@ namespace Common.Interfaces
     {
         string PersonalFolder { get; }
         string PictureFolder { get; }
-        Task<string> DownloadFile(string requestUri, string filename, bool dowload = false);
+        Task<string> DownloadFile(string requestUri, string filename, bool download = false);
         Task<ImageSource> LoadDownloadedImage(string imageName, int requestedImageHeight, int requestedImageWidth);
     }
 }

@@ -60,7 +60,7 @@ namespace MyCompanion.Helper
 
         public static string NoteServer = $"{SiteServices}api/Notes";
 
-        public static string DeleImage = $"{SiteServices}api/ImagesAsset/EraseImage";
+        public static string DeleteImage = $"{SiteServices}api/ImagesAsset/EraseImage";
 
         public static string PostResetPassword = $"{SiteServices}api/Account/ForgotPassword";
 

@@ -85,7 +85,7 @@ namespace ValtaRa.ViewModels
         public BaseViewModel(Page currentPage, INavigationService navigationService)
         {
             _navigationService = navigationService;
-            _currenPage = currentPage;
+            _currentPage = currentPage;
             // CongressId is captured once, at construction. Selecting another congress later does
             // not change it, so the photo filter, the photo post and the photo download query keep
             // using the congress that was selected when this view model was built.
@@ -136,7 +136,7 @@ namespace ValtaRa.ViewModels
         private async void HomeCommand()
         {
 
-            await BaseController<Congress, CongressController>.Instance.DeteleAll();
+            await BaseController<Congress, CongressController>.Instance.DeleteAll();
             BaseController<Congress, CongressController>.Instance.ItemSelected = null;
         }
         /// <summary>
@@ -146,14 +146,14 @@ namespace ValtaRa.ViewModels
         private async void LogoutCommand()
         {
 
-            await BaseController<Token, TokenController>.Instance.DeteleAll();
-            await BaseController<Login, LoginController>.Instance.DeteleAll();
-            await BaseController<News, NewsController>.Instance.DeteleAll();
-            await BaseController<WorkShop, WorkShopsController>.Instance.DeteleAll();
-            await BaseController<WorkShopDetail, WorkShopsDetailController>.Instance.DeteleAll();
-            await BaseController<Congress, CongressController>.Instance.DeteleAll();
-            await BaseController<Notes, NotesController>.Instance.DeteleAll();
-            await BaseController<ImageAssets, ImageAssetController>.Instance.DeteleAll();
+            await BaseController<Token, TokenController>.Instance.DeleteAll();
+            await BaseController<Login, LoginController>.Instance.DeleteAll();
+            await BaseController<News, NewsController>.Instance.DeleteAll();
+            await BaseController<WorkShop, WorkShopsController>.Instance.DeleteAll();
+            await BaseController<WorkShopDetail, WorkShopsDetailController>.Instance.DeleteAll();
+            await BaseController<Congress, CongressController>.Instance.DeleteAll();
+            await BaseController<Notes, NotesController>.Instance.DeleteAll();
+            await BaseController<ImageAssets, ImageAssetController>.Instance.DeleteAll();
         }
         public BaseViewModel()
         {
@@ -189,7 +189,6 @@ namespace ValtaRa.ViewModels
         {
             // Returns null on 401, on any other non-OK status and on any exception. Only a 200
             // response yields content.
-            string FinalList = null;
             try
             {
                 if (useToken)
@@ -214,7 +213,7 @@ namespace ValtaRa.ViewModels
             catch (System.Exception e)
             {
             }
-            return FinalList;
+            return null;
         }
         /// <summary>
         /// Unlike GetString, exceptions here propagate to the caller. The result is null on any
@@ -237,8 +236,7 @@ namespace ValtaRa.ViewModels
         {
             using (response = await client.PostAsync(url, content))
             {
-                var returnContest = await response.Content.ReadAsStringAsync();
-                return returnContest;
+                return await response.Content.ReadAsStringAsync();
             }
         }
         /// <summary>
@@ -249,8 +247,7 @@ namespace ValtaRa.ViewModels
         {
             using (response = await client.PostAsync(url, content))
             {
-                var returnContest = await response.Content.ReadAsStringAsync();
-                return returnContest;
+                return await response.Content.ReadAsStringAsync();
             }
         }
         protected async Task<string> PostRequest(string url, ImageAssets content)
@@ -260,8 +257,7 @@ namespace ValtaRa.ViewModels
             var stringContent = new StringContent(JsonConvert.SerializeObject(content), System.Text.Encoding.UTF8, "application/json");
             using (response = await client.PostAsync(url, stringContent))
             {
-                var returnContest = await response.Content.ReadAsStringAsync();
-                return returnContest;
+                return await response.Content.ReadAsStringAsync();
             }
         }
         protected async Task Navigate(Page page)
@@ -359,21 +355,20 @@ namespace ValtaRa.ViewModels
                 var content = new FormUrlEncodedContent(formData);
 
                 string response = await PostRequest(Constantes.ServiceGetToken, content);
-                var jsonObject = JsonConvert.DeserializeObject(response, typeof(Token));
-                Token resultToken = (Token)Convert.ChangeType(jsonObject, typeof(Token));
+                var resultToken = JsonConvert.DeserializeObject<Token>(response);
                 // A token is accepted only when it deserializes and carries no error field.
                 if (resultToken != null && resultToken.error == null)
                 {
                     // The old token is deleted before the new one is added, so at most one token
                     // row is kept. The login table is handled the same way below.
-                    await BaseController<Token, TokenController>.Instance.DeteleAll();
+                    await BaseController<Token, TokenController>.Instance.DeleteAll();
                     await BaseController<Token, TokenController>.Instance.AddToken(resultToken);
                     // This client's later requests carry the new token, not one the server refused.
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", resultToken.access_token);
                     // Connected is set before the user is stored, so the saved row records the
                     // session as connected.
                     user.Connected = true;
-                    await BaseController<Login, LoginController>.Instance.DeteleAll();
+                    await BaseController<Login, LoginController>.Instance.DeleteAll();
                     await BaseController<Login, LoginController>.Instance.AddLoginUser(user);
                     return true;
                 }
@@ -401,14 +396,14 @@ namespace ValtaRa.ViewModels
             }
         }
 
-        protected bool CheckInternetAcces()
+        protected bool CheckInternetAccess()
         {
             // Only full Internet access counts. Local, constrained or no access all return false.
             return (Connectivity.NetworkAccess == NetworkAccess.Internet);
         }
 
-        Page _currenPage;
-        public Page CurrentPage => _currenPage;
+        Page _currentPage;
+        public Page CurrentPage => _currentPage;
         bool isInfoCongress;
         private ICommand _notes;
         ICommand _tabCommand;

@@ -57,7 +57,7 @@ namespace ValtaRa.ViewModels
             // finished when this method returns.
             Task.Run(() =>
             {
-                InicializeMap();
+                InitializeMap();
             });
 
             // The locate-me command is only created on iOS; on other platforms CurrentLocation
@@ -89,7 +89,7 @@ namespace ValtaRa.ViewModels
             IsInfoCongress = true;
         }
 
-        private async Task InicializeMap()
+        private async Task InitializeMap()
         {
             MessagingCenter.Send("", "BuildMap");
         }

@@ -50,7 +50,7 @@ namespace ValtaRa.ViewModels
         public CongressPhotosViewModel(INavigationService navigationService)
         : base(navigationService)
         {
-            if (!CheckInternetAcces())
+            if (!CheckInternetAccess())
             {
                 ShowAlert("Information", "An internet connection is required", "Ok");
             }
@@ -89,7 +89,7 @@ namespace ValtaRa.ViewModels
                 if (url != null)
                 {
                     await DependencyService.Get<IAzureBlob>().Delete(url);
-                    await GetString($"{Constantes.DeleImage}?url={url}", false);
+                    await GetString($"{Constantes.DeleteImage}?url={url}", false);
                 }
 
                 Progress = false;
@@ -137,11 +137,11 @@ namespace ValtaRa.ViewModels
 
                 foreach (var o in Images)
                 {
-                    var bytess = DependencyService.Get<IGalleryViewer>()
+                    var thumbnail = DependencyService.Get<IGalleryViewer>()
                         .ResizeImage(null, 200, 200, Path.Combine(o.Directory, o.Url));
                     // The bytes are captured once; the lambda makes a fresh stream each time the
                     // image is read, because a used stream cannot be read again.
-                    o.Source = ImageSource.FromStream(() => new MemoryStream(bytess));
+                    o.Source = ImageSource.FromStream(() => new MemoryStream(thumbnail));
                 }
 
                 RaisePropertyChanged(nameof(Images));

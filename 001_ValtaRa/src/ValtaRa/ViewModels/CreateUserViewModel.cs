@@ -59,7 +59,7 @@ namespace ValtaRa.ViewModels
                 // to hide it again. Otherwise it stays on screen.
                 UserDialogs.Instance.ShowLoading("Please wait...");
 
-                if (!CheckInternetAcces())
+                if (!CheckInternetAccess())
                 {
                     UserDialogs.Instance.HideLoading();
                     ShowAlert("Information", "An internet connection is required", "Ok");
@@ -144,7 +144,7 @@ namespace ValtaRa.ViewModels
             }
             PrivacyPoliciesCommand = new Command(async () =>
             {
-                if (!CheckInternetAcces())
+                if (!CheckInternetAccess())
                 {
                     UserDialogs.Instance.HideLoading();
                     ShowAlert("Information", "An internet connection is required", "Ok");

@@ -44,7 +44,7 @@ namespace ValtaRa.ViewModels
         /// async void, so callers cannot await it and any exception goes unobserved. When no
         /// congress is selected, or it has no IdWS, the id "0" is sent.
         /// </summary>
-        public async void GetTestData()
+        public async void GetDocuments()
         {
             Data = await GetDataWS<Document>($"{Constantes.GetCongressDocuments}?id={(string.IsNullOrEmpty(BaseController<Congress, CongressController>.Instance.ItemSelected?.IdWS.ToString()) ? "0" : BaseController<Congress, CongressController>.Instance.ItemSelected.IdWS.ToString())}");
         }
@@ -121,7 +121,7 @@ namespace ValtaRa.ViewModels
             congressId = string.Empty;
             // Loading runs on a worker thread, so Data may still be null when the first upload is
             // attempted. UploadSelectedData handles that case.
-            Task.Run(() => { GetTestData(); });
+            Task.Run(() => { GetDocuments(); });
             BackCommand = new Command(() => MessagingCenter.Send("0", "Back"));
         }
 
@@ -134,7 +134,7 @@ namespace ValtaRa.ViewModels
             UploadCommand = new Command(UploadSelectedData);
             ActionCommand = new Command(ClosePopUp);
             this.congressId = congressId;
-            GetTestData();
+            GetDocuments();
             IsInfoCongress = true;
             BackCommand = new Command(() => MessagingCenter.Send("0",
                                  "Back"));
@@ -142,7 +142,7 @@ namespace ValtaRa.ViewModels
 
         private void UploadSelectedData()
         {
-            if (!CheckInternetAcces())
+            if (!CheckInternetAccess())
             {
                 ShowAlert("Information", "Internet required to use this feature", "Ok");
                 return;
@@ -157,7 +157,7 @@ namespace ValtaRa.ViewModels
                     // Assumes a signed-in login exists. Its user name is used as the destination
                     // address.
                     var login = BaseController<Login, LoginController>.Instance.CurrentLogin;
-                    // The loading dialog shown here is closed only inside sendEmail, on both the
+                    // The loading dialog shown here is closed only inside SendEmailRequest, on both the
                     // success and the failure path.
                     CallAlertPop();
                     SendEmail(login.UserName, Data.Where(c => c.Selected == true).ToList(), $"{login.FirstName} {login.LastName}");
@@ -204,9 +204,9 @@ namespace ValtaRa.ViewModels
 
             var url = $"{Constantes.ServiceSendEmail}{Uri.EscapeDataString(email)}&documents={str}&fullname={Uri.EscapeDataString(name)}&congressId={congressId}";
             // Fire-and-forget. The UI is updated from the background task when the post completes.
-            Task.Run(() => sendEmail(url));
+            Task.Run(() => SendEmailRequest(url));
         }
-        async Task sendEmail(string url)
+        async Task SendEmailRequest(string url)
         {
             try
             {

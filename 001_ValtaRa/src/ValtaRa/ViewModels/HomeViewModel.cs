@@ -74,14 +74,14 @@ namespace ValtaRa.ViewModels
             // same list, so a table added to one needs adding to the other.
             LogoutCommand = new Command(async () =>
             {
-                await TokenController.Instance.DeteleAll();
-                await LoginController.Instance.DeteleAll();
-                await NewsController.Instance.DeteleAll();
-                await WorkShopsController.Instance.DeteleAll();
-                await WorkShopsDetailController.Instance.DeteleAll();
-                await CongressController.Instance.DeteleAll();
-                await NotesController.Instance.DeteleAll();
-                await ImageAssetController.Instance.DeteleAll();
+                await TokenController.Instance.DeleteAll();
+                await LoginController.Instance.DeleteAll();
+                await NewsController.Instance.DeleteAll();
+                await WorkShopsController.Instance.DeleteAll();
+                await WorkShopsDetailController.Instance.DeleteAll();
+                await CongressController.Instance.DeleteAll();
+                await NotesController.Instance.DeleteAll();
+                await ImageAssetController.Instance.DeleteAll();
                 await _navigationService.NavigateAsync("LoginView");
             });
             CongressPastCommand = new Command((arg) =>
@@ -117,7 +117,7 @@ namespace ValtaRa.ViewModels
             {
               
                 UserDialogs.Instance.ShowLoading("Please wait...");
-                if (!CheckInternetAcces())
+                if (!CheckInternetAccess())
                 {
                     UserDialogs.Instance.HideLoading();
                     ShowAlert("Information", "An internet connection is required", "Ok");
@@ -314,7 +314,7 @@ namespace ValtaRa.ViewModels
         }
         private async void DeleteAccount()
         {
-            if (!CheckInternetAcces())
+            if (!CheckInternetAccess())
             {
                 UserDialogs.Instance.HideLoading();
                 ShowAlert("Information", "An internet connection is required", "Ok");
@@ -353,7 +353,7 @@ namespace ValtaRa.ViewModels
                
                 string response = "";
 
-                if (!CheckInternetAcces() && profile == null)
+                if (!CheckInternetAccess() && profile == null)
                 {
                     return;
                 }
@@ -362,7 +362,7 @@ namespace ValtaRa.ViewModels
                 if (response != null && response != "null")
                 {
                     profile = JsonConvert.DeserializeObject<UserInfo>(response);
-                    await UserInfoController.Instance.DeteleAll();
+                    await UserInfoController.Instance.DeleteAll();
                     await UserInfoController.Instance.AddUser(profile);
                 }
                 else if (response == null)

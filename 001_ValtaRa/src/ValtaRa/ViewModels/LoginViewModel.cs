@@ -50,7 +50,7 @@ namespace ValtaRa.ViewModels
 			LoginCommand = new Command (async () => {
                 // Connectivity is checked before the loading dialog appears, so this path has
                 // nothing to hide.
-                if (!CheckInternetAcces())
+                if (!CheckInternetAccess())
                 {
                     ShowAlert("Information", "An internet connection is required", "Ok");
                     return;
@@ -107,14 +107,14 @@ namespace ValtaRa.ViewModels
 		/// Same wipe as HomeViewModel.LogoutCommand. Keep the two table lists identical.
 		/// </summary>
 		async void Logout(){
-			await TokenController.Instance.DeteleAll ();
-			await LoginController.Instance.DeteleAll ();
-			await NewsController.Instance.DeteleAll ();
-			await WorkShopsController.Instance.DeteleAll ();
-			await WorkShopsDetailController.Instance.DeteleAll ();
-			await CongressController.Instance.DeteleAll ();
-			await NotesController.Instance.DeteleAll ();
-			await ImageAssetController.Instance.DeteleAll ();
+			await TokenController.Instance.DeleteAll ();
+			await LoginController.Instance.DeleteAll ();
+			await NewsController.Instance.DeleteAll ();
+			await WorkShopsController.Instance.DeleteAll ();
+			await WorkShopsDetailController.Instance.DeleteAll ();
+			await CongressController.Instance.DeleteAll ();
+			await NotesController.Instance.DeleteAll ();
+			await ImageAssetController.Instance.DeleteAll ();
 			await _navigationService.NavigateAsync ("LoginView");
 		}
 		public string PassWord{ get; set; }
@@ -131,7 +131,7 @@ namespace ValtaRa.ViewModels
 		/// opens.
 		/// </summary>
 		async Task Go(){
-			if (Device.RuntimePlatform == "iOS"){
+			if (Device.RuntimePlatform == Device.iOS){
                 OneSignal.Current.StartInit("YOUR_ONESIGNAL_APP_ID").EndInit();
                 OneSignal.Current.SendTag("email", LoginController.Instance.CurrentLogin.UserName);
             }

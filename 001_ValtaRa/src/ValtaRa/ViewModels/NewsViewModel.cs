@@ -20,7 +20,7 @@ namespace ValtaRa.ViewModels
     /// </summary>
     public class NewsViewModel : BaseViewModel
     {
-        bool iSgeneral;
+        bool isGeneral;
         string congressId;
         #region Properties
         enum IconNews
@@ -32,7 +32,7 @@ namespace ValtaRa.ViewModels
                 Discover,
                 Rewards,
                 Interview,
-                Fovorite,
+                Favorite,
                 Information
             }
         private Command UpdateNewsCommand;
@@ -78,7 +78,7 @@ namespace ValtaRa.ViewModels
         {
 
             IsInfoCongress = true;
-            iSgeneral = false;
+            isGeneral = false;
             this.congressId = congressId;
             Task.Run(() =>
             {
@@ -99,7 +99,7 @@ namespace ValtaRa.ViewModels
 
             IsInfoCongress = false;
             IsTabVisible = true;
-            iSgeneral = true;
+            isGeneral = true;
             Task.Run(() =>
             {
                 LoadData();
@@ -202,22 +202,22 @@ namespace ValtaRa.ViewModels
             if (All == null)
                 return true;
 
-            bool chamgen = false; ;
+            bool changed = false; ;
             foreach (News item in ItemsSQLITE)
             {
                 News local = All.FirstOrDefault(a => a.IDWS == item.IDWS);
                 
                 if(local == null){
-                    chamgen = true;
+                    changed = true;
                 }
                 else{
-                    chamgen = NewsController.HasChange(item,local);
+                    changed = NewsController.HasChange(item,local);
                 }
-                if (chamgen)
+                if (changed)
                     break;
 
             }
-            return chamgen;
+            return changed;
         }
         /// <summary>
         /// With no connection nothing changes and All keeps the cached items. After a sync, All is
@@ -225,16 +225,16 @@ namespace ValtaRa.ViewModels
         /// </summary>
         private async Task FillListView()
         {
-            bool somethinghaschange = false;
-            if (CheckInternetAcces())
+            bool somethingChanged = false;
+            if (CheckInternetAccess())
             {
                 await UpdateLocalStore();
-                somethinghaschange = true;
+                somethingChanged = true;
 
             }
 
 
-            if (somethinghaschange)
+            if (somethingChanged)
             {
 
                 List<News> ItemsSQLITE = await GetAllNewsSQLITE();
@@ -250,7 +250,7 @@ namespace ValtaRa.ViewModels
         private async Task<List<News>> GetAllNewsSQLITE()
         {
             List<News> FinalList = new List<News>();
-            List<News> ItemsSQLITE = NewsController.Instance.GetNews(iSgeneral, CongressController.Instance.ItemSelected == null ? 0.ToString() : CongressController.Instance.ItemSelected.IdWS.ToString());
+            List<News> ItemsSQLITE = NewsController.Instance.GetNews(isGeneral, CongressController.Instance.ItemSelected == null ? "0" : CongressController.Instance.ItemSelected.IdWS.ToString());
             foreach (News item in ItemsSQLITE)
                 FinalList.Add(await CloneObjectUpdated(item));
             return FinalList.OrderByDescending(a=>a.Range).ToList();
@@ -262,52 +262,52 @@ namespace ValtaRa.ViewModels
         /// <returns></returns>
         private async Task<bool> UpdateLocalStore()
         {
-            bool returnbOOL = false;
+            bool hasChange = false;
             List<int> IDsServer = new List<int>();
             // For general news the idCongress parameter is always "0". Otherwise it is the
             // selected congress id, or 0 when none is selected.
-            var servicenews = string.Format("{0}?idCongress={1}&isGeneral={2}", Constantes.ServiceNews, iSgeneral ? "0" : (CongressController.Instance?.ItemSelected?.IdWS ?? 0).ToString(), iSgeneral);
+            var servicenews = string.Format("{0}?idCongress={1}&isGeneral={2}", Constantes.ServiceNews, isGeneral ? "0" : (CongressController.Instance?.ItemSelected?.IdWS ?? 0).ToString(), isGeneral);
             var TaskNewsWS = await GetDataWS<News>(servicenews);
             foreach (News item in TaskNewsWS)
             {
                 IDsServer.Add(item.Id);
-                News neWLocal = NewsController.Instance.GetNew(item.Id);
-                if (neWLocal == null)
+                News localNews = NewsController.Instance.GetNew(item.Id);
+                if (localNews == null)
                 {
                     // Server items carry their id in Id, and the local row keys them by IDWS.
                     item.IDWS = item.Id; //Id from webserver
-                    if (!iSgeneral)
+                    if (!isGeneral)
                         item.Congress_Id = CongressController.Instance.ItemSelected.IdWS.ToString();
                     //llenar imagen
                     if (!string.IsNullOrEmpty(item.Image))
                          item.NewsImage = ImageSource.FromUri(new Uri(item.Image)); 
 
                     NewsController.Instance.AddNew(item);
-                    returnbOOL = true;
+                    hasChange = true;
                 }
                 else
                 {
-                    if (item.Image != neWLocal.Image)
+                    if (item.Image != localNews.Image)
                     {
                         //Poner imagen nueva
                         item.NewsImage = item.Image;
-                        returnbOOL = true;
+                        hasChange = true;
                     }
-                    bool update = NewsController.Instance.UpdateNew(item, neWLocal);
-                    returnbOOL = update ? true : returnbOOL;
+                    bool update = NewsController.Instance.UpdateNew(item, localNews);
+                    hasChange = update || hasChange;
                 }
             }
 
             //Verificar si quedaron registros que antes estan en el server y ahora no
-            foreach (News localNew in NewsController.Instance.GetNews(iSgeneral, congressId).ToList())
+            foreach (News localNew in NewsController.Instance.GetNews(isGeneral, congressId).ToList())
             {
                 if (!IDsServer.Any(a => a == localNew.IDWS))
                 {
                     NewsController.Instance.DeleteNew(localNew);
-                    returnbOOL = true;
+                    hasChange = true;
                 }
             }
-            return returnbOOL;
+            return hasChange;
         }
 
         /// <summary>
@@ -360,7 +360,7 @@ namespace ValtaRa.ViewModels
                     return Constants.RewardsImageSource;
                 case IconNews.Interview:
                     return Constants.InterviewImageSource;
-                case IconNews.Fovorite:
+                case IconNews.Favorite:
                     return Constants.FavoriteImageSource;
                 case IconNews.Information:
                     return Constants.InfoImageSource;

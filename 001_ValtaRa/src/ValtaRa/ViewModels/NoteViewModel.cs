@@ -26,7 +26,7 @@ namespace ValtaRa.ViewModels
             // The server load is started without awaiting it. The local note is read just below,
             // and Note is replaced again when the server reply arrives, unless the user has
             // changed it meanwhile.
-            if (!CheckInternetAcces())
+            if (!CheckInternetAccess())
             {
                 ShowAlert("Information", "An internet connection is required", "Ok");
             }
@@ -102,12 +102,12 @@ namespace ValtaRa.ViewModels
 
 
             //Send to the server
-           var StringContent = new FormUrlEncodedContent(new List<KeyValuePair<string, string>>() {
+           var content = new FormUrlEncodedContent(new List<KeyValuePair<string, string>>() {
                 new KeyValuePair<string, string>( "ApplicationUser_Id", user),
                 new KeyValuePair<string, string>( "Congress_Id", congressId),
                 new KeyValuePair<string, string>( "Comment", Note)
             });
-            await PostRequest(Constantes.PostNote, StringContent);
+            await PostRequest(Constantes.PostNote, content);
         }
 
         public Command Back { get; set; }

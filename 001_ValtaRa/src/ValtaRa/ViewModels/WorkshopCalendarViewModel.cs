@@ -123,8 +123,7 @@ namespace ValtaRa.ViewModels
                     workshopDetailViewModel.Workshop(itemWS);
                     await workshopDetailViewModel.UpdateLocalStore(itemLocal);
 
-                    bool chatdownloadupdated = true;
-                    haschange = chatdownloadupdated || haschange;
+                    haschange = true;
                 }
                 }
             }

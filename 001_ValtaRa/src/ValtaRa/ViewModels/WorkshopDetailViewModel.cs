@@ -35,7 +35,7 @@ namespace ValtaRa.ViewModels
         private int IdDetail;
         private bool _joined;
         private List<WorkShopDetail> _detailsWorkShop;
-        internal bool datailHasChange;
+        internal bool detailHasChange;
         static WorkShopDetail selectElement;
         private int timeBefore;
         public WorkshopDetailViewModel()
@@ -48,7 +48,7 @@ namespace ValtaRa.ViewModels
           _navigationService = navigationService;
           JoinCommand = new Command<int>(async (obj) =>
           {
-              if (!CheckInternetAcces())
+              if (!CheckInternetAccess())
               {
                   ShowAlert("Information", "Internet required to use this feature", "Ok");
                   return;
@@ -116,7 +116,7 @@ namespace ValtaRa.ViewModels
         public void JoinDetail(int timeBefore)
         {
             UserDialogs.Instance.ShowLoading("Wating...");
-            if (!CheckInternetAcces())
+            if (!CheckInternetAccess())
             {
                 UserDialogs.Instance.HideLoading();
                 ShowAlert("Information", "Internet required to use this feature", "Ok");
@@ -223,12 +223,12 @@ namespace ValtaRa.ViewModels
             {
                 if (response.IsSuccessStatusCode)
                 {
-                    var splitArray = await response.Content.ReadAsStringAsync();
+                    var idText = await response.Content.ReadAsStringAsync();
                     // A response that does not parse as an int stores the membership with IDWS 0.
-                    int.TryParse(splitArray, out var IdUserWS);
-                    baseObj.IDWS = IdUserWS;
+                    int.TryParse(idText, out var idUserWS);
+                    baseObj.IDWS = idUserWS;
                     baseObj.IdUser = baseObj.UserName;
-                    BaseController<WorkShop, WorkShopsController>.Instance.JoinworkShop(baseObj);
+                    BaseController<WorkShop, WorkShopsController>.Instance.JoinWorkShop(baseObj);
                 }
                 return response.IsSuccessStatusCode;
             }
@@ -249,7 +249,7 @@ namespace ValtaRa.ViewModels
                     {
                         if (response.IsSuccessStatusCode)
                         {
-                            BaseController<WorkShop, WorkShopsController>.Instance.DisJoinworkShop(BaseController<Login, LoginController>.Instance.CurrentLogin.UserName, 0, IdDetail);
+                            BaseController<WorkShop, WorkShopsController>.Instance.DisjoinWorkShop(BaseController<Login, LoginController>.Instance.CurrentLogin.UserName, 0, IdDetail);
                         }
                     }
                 }
@@ -324,13 +324,13 @@ namespace ValtaRa.ViewModels
                 });
             }
 
-            if (CheckInternetAcces())
+            if (CheckInternetAccess())
             {
                 // An empty cache means nothing is on screen yet, so the server fetch is awaited
                 // before returning.
                 if (!WorkshopDetailsSQLITE.Any())
                 {
-                    await GetDails();
+                    await GetDetails();
                 }
                 else
                 {
@@ -341,12 +341,12 @@ namespace ValtaRa.ViewModels
                         if (!IsExecuted)
                         {
                             // IsExecuted is set back to false right after the refresh is queued on
-                            // the main thread, not when GetDails finishes, so it only blocks
+                            // the main thread, not when GetDetails finishes, so it only blocks
                             // overlap within this block.
                             IsExecuted = true;
                             Device.BeginInvokeOnMainThread(async () =>
                             {
-                                await GetDails();
+                                await GetDetails();
                             });
                             IsExecuted = false;
                         }
@@ -392,7 +392,7 @@ namespace ValtaRa.ViewModels
             return hasChange;
         }
 
-        private async Task GetDails()
+        private async Task GetDetails()
         {
             // A day can hold several workshops (the calendar groups them): each one is synced.
             var changed = false;
@@ -425,7 +425,7 @@ namespace ValtaRa.ViewModels
             bool haschange = false;
 
             var IDsDetailsServer = new List<int>();
-            var AllDetaisinSQLITE = BaseController<WorkShopDetail, WorkShopsDetailController>.Instance.GetWorkShopDetails();
+            var AllDetailsInSQLITE = BaseController<WorkShopDetail, WorkShopsDetailController>.Instance.GetWorkShopDetails();
             var url = $"{Constantes.ServiceWorkShopDetail}/{WorkShopParent.IDWS}";
             var valuesArray = await this.GetDataWS<WorkShopDetail>(url);
 
@@ -435,7 +435,7 @@ namespace ValtaRa.ViewModels
             {
                 IDsDetailsServer.Add(item.Id);
                 //chechar si hay en sqlite
-                var itemDetail = AllDetaisinSQLITE.FirstOrDefault(a => a.IDWS == item.Id);
+                var itemDetail = AllDetailsInSQLITE.FirstOrDefault(a => a.IDWS == item.Id);
                 // Stand and Workshops both map to EventType.Workshops; any other value keeps
                 // TypeOfEvent unchanged.
                 switch ((WorkShopType)item.TypeOfEvent)
@@ -467,11 +467,11 @@ namespace ValtaRa.ViewModels
                     var update = BaseController<WorkShopDetail, WorkShopsDetailController>.Instance.UpdateWSDetail(item, itemDetail);
                     if (update)
                     {
-                        datailHasChange = true;
+                        detailHasChange = true;
                     }
                     // haschange only goes from false to true here; a later row that did not update
                     // never clears it.
-                    haschange = update ? update : haschange;
+                    haschange = update || haschange;
                 }
             }
 
@@ -479,8 +479,8 @@ namespace ValtaRa.ViewModels
             var IDsServer = new List<int>();
             var CurrentLogin = BaseController<Login, LoginController>.Instance.CurrentLogin;
             var AllUserWorkshops = await BaseController<WorkShop, WorkShopsController>.Instance.GetUserWorkShops();
-            var urll = $"{Constantes.ServiceUserWorkShop}?id={CurrentLogin?.UserName}";
-            var values = await this.GetDataWS<UserWorkShop>(urll);
+            var userWorkShopsUrl = $"{Constantes.ServiceUserWorkShop}?id={CurrentLogin?.UserName}";
+            var values = await this.GetDataWS<UserWorkShop>(userWorkShopsUrl);
             foreach (var item in values)
             {
                 IDsServer.Add(item.Id);
@@ -495,7 +495,7 @@ namespace ValtaRa.ViewModels
                     // haschange but are never stored.
                     if (item.UserName != null && item.UserName == BaseController<Login, LoginController>.Instance.CurrentLogin.UserName)
                     {
-                        BaseController<WorkShop, WorkShopsController>.Instance.JoinworkShop(item);
+                        BaseController<WorkShop, WorkShopsController>.Instance.JoinWorkShop(item);
                     }
 
                     haschange = true;
@@ -508,7 +508,7 @@ namespace ValtaRa.ViewModels
             {
                 if (!IDsServer.Any(a => a == localUWS.IDWS))
                 {
-                    BaseController<WorkShop, WorkShopsController>.Instance.DisJoinworkShop(localUWS.IdUser, 0, localUWS.IdDetailWorkShop);
+                    BaseController<WorkShop, WorkShopsController>.Instance.DisjoinWorkShop(localUWS.IdUser, 0, localUWS.IdDetailWorkShop);
                     haschange = true;
                 }
             }
@@ -523,7 +523,7 @@ namespace ValtaRa.ViewModels
                     haschange = true;
                 }
             }
-            // True when anything was added, updated or removed locally; GetDails rebuilds the list
+            // True when anything was added, updated or removed locally; GetDetails rebuilds the list
             // only in that case.
             return haschange;
         }

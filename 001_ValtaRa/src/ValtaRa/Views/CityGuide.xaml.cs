@@ -38,7 +38,7 @@ namespace ValtaRa.Views
         public CityGuide()
         {
             InitializeComponent();
-            MapView = (CMap)this.FindByName("MyMap");
+            MapView = MyMap;
             if (currentCityGuide == null)
             {
                 currentCityGuide = this;

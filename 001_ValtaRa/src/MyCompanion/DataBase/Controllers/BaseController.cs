@@ -49,7 +49,7 @@ namespace MyCompanion.DataBase.Controllers
         /// <summary>
         /// Runs synchronously despite being async.
         /// </summary>
-        public async Task DeteleAll()
+        public async Task DeleteAll()
         {
             database.DeleteAll<TType>();
         }

@@ -59,7 +59,6 @@ namespace MyCompanion.DataBase.Controllers
                 if (p.Name !=  "Id")
                 {
                     var valueComparer =  p.GetValue(compareObject);
-                    var objToCompare =  p.GetValue(objectToCompare);
 
                     if (valueComparer != null && !valueComparer.Equals(p.GetValue(objectToCompare)))
                         return true;

@@ -31,10 +31,8 @@ namespace MyCompanion.DataBase.Controllers
 
         public Models.News GetNew(int idWebServices)
         {
-            var news = database.Table<Models.News>()
+            return database.Table<Models.News>()
                 .FirstOrDefault(a => a.IDWS == idWebServices);
-
-            return news;
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace MyCompanion.DataBase.Controllers
         /// A user counts as joined when any UserWorkShop row matches both the user and the detail
         /// session.
         /// </summary>
-        internal bool Joinded(string idUser, int idWorkShop, int idDetailworkShop)
+        internal bool Joined(string idUser, int idWorkShop, int idDetailworkShop)
         {
             return database.Table<UserWorkShop>().Any(c => c.IdUser == idUser && c.IdDetailWorkShop == idDetailworkShop);
         }
@@ -117,17 +117,17 @@ namespace MyCompanion.DataBase.Controllers
             return 0;
         }
         /// <summary>
-        /// Inserts without checking for an existing join, so callers check Joinded first to avoid
+        /// Inserts without checking for an existing join, so callers check Joined first to avoid
         /// duplicate rows.
         /// </summary>
-        public void JoinworkShop(UserWorkShop workShop)
+        public void JoinWorkShop(UserWorkShop workShop)
         {
             database.Insert(workShop);
         }
         /// <summary>
         /// Removes only the first matching join row; does nothing when the user had not joined.
         /// </summary>
-        public void DisJoinworkShop(string idUser, int idWorkShop,int idDetailworkShop)
+        public void DisjoinWorkShop(string idUser, int idWorkShop,int idDetailworkShop)
         {
             var wk = database.Table<UserWorkShop>().FirstOrDefault(c => c.IdUser == idUser && c.IdDetailWorkShop == idDetailworkShop);
             if (wk != null)

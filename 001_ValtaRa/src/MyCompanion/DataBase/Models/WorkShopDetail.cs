@@ -81,7 +81,7 @@ namespace MyCompanion.DataBase.Models
                     // Expects a connected login to exist when this is first read.
                     var user = LoginController.Instance.CurrentLogin;
 
-                    joined = WorkShopsController.Instance.Joinded(user.UserName, this.IdWorkShop, this.IDWS);
+                    joined = WorkShopsController.Instance.Joined(user.UserName, this.IdWorkShop, this.IDWS);
 
                     joinedStarted = true;
                 }

@@ -22,7 +22,7 @@ namespace MyCompanion.Droid.ControlsRenderer
             base.OnElementChanged(e);
 
             // The client is set before any url is loaded, so all navigations pass through it.
-            Control.SetWebViewClient(new CustomWebViewclient());
+            Control.SetWebViewClient(new CustomWebViewClient());
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -69,7 +69,7 @@ namespace MyCompanion.Droid.ControlsRenderer
         }
 
     }
-    public class CustomWebViewclient:Android.Webkit.WebViewClient
+    public class CustomWebViewClient:Android.Webkit.WebViewClient
     {
         public override bool ShouldOverrideUrlLoading(Android.Webkit.WebView view, Android.Webkit.IWebResourceRequest request)
         {

@@ -101,15 +101,15 @@ namespace MyCompanion.Droid.Services
                 return stream;
             });
         }
-        public async Task<string> DownloadFile(string requestUri, string filename,bool dowload = false)
+        public async Task<string> DownloadFile(string requestUri, string filename,bool download = false)
         {
             // "%" and "-" are stripped, so "my-file%20.pdf" becomes "myfile20.pdf"; a null name
             // fails in Path.Combine.
             filename =  filename?.Trim()?.Replace("%", "")?.Replace("-","");
             WebClient client = new WebClient();
             var localPath = System.IO.Path.Combine(this.PersonalFolder, filename);
-            // The file is downloaded when it is missing or when dowload forces a refresh.
-            if (!File.Exists(localPath) | dowload)
+            // The file is downloaded when it is missing or when download forces a refresh.
+            if (!File.Exists(localPath) | download)
             {
                 await client.DownloadFileTaskAsync(requestUri, localPath);
             }
