@@ -1,4 +1,4 @@
-// Stands in for MainActivity (002_MyCompanion/src/ValtaRa/Droid/MainActivity.cs): starts the app on
+// Stands in for MainActivity (src/ValtaRa.Droid/ValtaRa/Droid/MainActivity.cs): starts the app on
 // the platform stand-in, then reads one command a line from standard input and prints the screen
 // after each; end of input quits. The back button does nothing, as MainActivity disables it, so
 // there is no command for it.

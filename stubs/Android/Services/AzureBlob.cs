@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/AzureBlob.cs: the same blob calls,
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/Services/AzureBlob.cs: the same blob calls,
 // with the upload's JPEG made by SkiaSharp instead of Android's Bitmap.
 using System;
 using System.IO;

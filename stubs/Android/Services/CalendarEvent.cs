@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/CalendarEvent.cs: the device calendar, kept
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/CalendarEvent.cs: the device calendar, kept
 // in calendar.json under the personal folder instead of Android's calendar provider.
 using System;
 using System.Collections.Generic;

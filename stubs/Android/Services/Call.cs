@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/Call.cs: the screen says what the
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/Services/Call.cs: the screen says what the
 // phone dials.
 using System;
 using MyCompanion.Services;

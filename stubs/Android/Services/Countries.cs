@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/Countries.cs: the device's country
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/Services/Countries.cs: the device's country
 // names, from .NET's regions instead of Java's locales.
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/Downloader.cs: files under the
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/Services/Downloader.cs: files under the
 // personal folder, downloads over HTTP.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/GalleryViewer.cs: image resizing
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/Services/GalleryViewer.cs: image resizing
 // with SkiaSharp instead of Android's Bitmap.
 using MyCompanion.Services;
 using SkiaSharp;

@@ -1,4 +1,4 @@
-// Stands in for 002_MyCompanion/src/MyCompanion/Droid/Services/LoadWebPage.cs: the screen says
+// Stands in for src/ValtaRa.Droid/MyCompanion/Droid/Services/LoadWebPage.cs: the screen says
 // what the phone's browser opens.
 using MyCompanion.Services;
 using ValtaRa.Droid;
