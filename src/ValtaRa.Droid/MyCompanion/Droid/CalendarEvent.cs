@@ -50,7 +50,7 @@ namespace MyCompanion.Droid
             // pasted into the where clause.
             string[] selectionArgs = new[] { idEvent.ToString() };
 
-            var uri = CrossCurrentActivity.Current.AppContext.ContentResolver.Delete(CalendarContract.Events.ContentUri, "_id =? ", selectionArgs);
+            CrossCurrentActivity.Current.AppContext.ContentResolver.Delete(CalendarContract.Events.ContentUri, "_id =? ", selectionArgs);
         }
         private void AddReminder(int before, long idCalendar)
         {
@@ -59,7 +59,7 @@ namespace MyCompanion.Droid
             props.Put("minutes", before);
             props.Put("event_id", idCalendar);
             props.Put("method", 1);
-            var reminderUri = Forms.Context.ContentResolver.Insert(CalendarContract.Reminders.ContentUri, props);
+            Forms.Context.ContentResolver.Insert(CalendarContract.Reminders.ContentUri, props);
         }
         private long GetDateTimeMS(int yr, int month, int day, int hr, int min)
         {

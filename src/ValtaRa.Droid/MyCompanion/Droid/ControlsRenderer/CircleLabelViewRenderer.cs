@@ -43,10 +43,10 @@ namespace MyCompanion.Droid.ControlsRenderer
         {
             if (e is CircleLabelView )
             {
-                var ss = (CircleLabelView)e;
+                var circleLabel = (CircleLabelView)e;
                 TextView  textview = new Android.Widget.TextView( base.Context);
                 
-                textview.Text = ss.TextRadial;
+                textview.Text = circleLabel.TextRadial;
                 textview.Gravity = GravityFlags.Center;
                 textview.SetBackgroundResource(Resource.Drawable.shape);
                 textview.SetTextColor(Android.Graphics.Color.White);

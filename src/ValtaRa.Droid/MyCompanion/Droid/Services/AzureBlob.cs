@@ -60,8 +60,8 @@ namespace MyCompanion.Droid.Services
 
             // The JPEG re-encoded at quality 50 is uploaded, not the original file, while the blob
             // name still comes from the original path.
-            var imgcompress = ResizeImage(url);
-            var bytes = System.IO.File.ReadAllBytes(imgcompress);
+            var compressedPath = ResizeImage(url);
+            var bytes = System.IO.File.ReadAllBytes(compressedPath);
             using (var stream = new MemoryStream(bytes))
             {
                 stream.Position = 0;               
