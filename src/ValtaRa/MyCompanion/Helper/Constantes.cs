@@ -69,6 +69,6 @@ namespace MyCompanion.Helper
         /// </summary>
         public static string Workshops = "WORKSHOPS";
 
-        public static string blob = $"{SiteServices}Api/BlobAccess";
+        public static string BlobAccess = $"{SiteServices}Api/BlobAccess";
     }
 }

@@ -223,7 +223,7 @@ namespace ValtaRa.ViewModels
         {
             string token = BaseController<Token, TokenController>.Instance.GetToken();
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-            using (response = await client.GetAsync(Constantes.blob))
+            using (response = await client.GetAsync(Constantes.BlobAccess))
             {
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
@@ -573,10 +573,10 @@ namespace ValtaRa.ViewModels
         protected virtual void TabClick(string reference)
         {
             ActionTab(reference);
-            SetNewsSelected(reference);
+            SetTabSelected(reference);
         }
 
-        public void SetNewsSelected(string referenceProperty)
+        public void SetTabSelected(string referenceProperty)
         {
             // Selection is driven by naming. Every runtime property whose name contains "Tab",
             // other than ICommand properties, is considered. Matching is by substring, so a

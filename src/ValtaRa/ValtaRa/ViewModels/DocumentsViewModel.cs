@@ -159,7 +159,7 @@ namespace ValtaRa.ViewModels
                     var login = BaseController<Login, LoginController>.Instance.CurrentLogin;
                     // The loading dialog shown here is closed only inside SendEmailRequest, on both the
                     // success and the failure path.
-                    CallAlertPop();
+                    ShowLoading();
                     SendEmail(login.UserName, Data.Where(c => c.Selected == true).ToList(), $"{login.FirstName} {login.LastName}");
                     return;
                 }
@@ -167,7 +167,7 @@ namespace ValtaRa.ViewModels
             ShowAlert("Information", "Please select at least one document to send by email", "Ok");
         }
 
-        private void CallAlertPop()
+        private void ShowLoading()
         {
             UserDialogs.Instance.ShowLoading("Waiting...");
         }

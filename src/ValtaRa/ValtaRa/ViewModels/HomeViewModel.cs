@@ -18,7 +18,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Common.Interfaces;
 using Common;
-using ValtaRa.Controllers;
 using Com.OneSignal;
 using MyCompanion.Models;
 

@@ -84,8 +84,8 @@ namespace ValtaRa.ViewModels
         }
 
         /// <summary>
-        /// Syncs workshops of the selected congress with the server and refreshes each one's chat
-        /// data. The result always reports a change when at least one workshop exists locally.
+        /// Syncs workshops of the selected congress with the server and refreshes each one's
+        /// sessions. The result always reports a change when at least one workshop exists locally.
         /// </summary>
         private async Task<bool> UpdateLocalStore()
         {
@@ -108,7 +108,7 @@ namespace ValtaRa.ViewModels
                 if (itemLocal == null)
                 {
                     WorkShopsController.Instance.AddWorkShop(itemWS);
-                    // Re-reads after insert so the chat update below gets the stored row.
+                    // Re-reads after insert so the session update below gets the stored row.
                     itemLocal = WorkShopsController.Instance.GetWorkShop(itemWS.IDWS);
                     haschange = true;
                 }
@@ -119,7 +119,7 @@ namespace ValtaRa.ViewModels
                 }
                 if (itemLocal != null)
                 {
-                    //Download chat conversations if those were updated
+                    //Download the sessions if those were updated
                     workshopDetailViewModel.Workshop(itemWS);
                     await workshopDetailViewModel.UpdateLocalStore(itemLocal);
 

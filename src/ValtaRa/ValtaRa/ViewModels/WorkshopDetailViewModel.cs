@@ -27,7 +27,7 @@ namespace ValtaRa.ViewModels
         static WorkshopDetailViewModel instance;
         INavigationService _navigationService;
         private bool IsExecuted;
-        Command UpdateNewsCommand;
+        Command UpdateItemsCommand;
         private bool isBusy;
         private string _name;
         private string _dateFormat;
@@ -289,7 +289,7 @@ namespace ValtaRa.ViewModels
             if (IsBusy)
                 return;
 
-            var workShopSQLITE = BaseController<WorkShop, WorkShopsController>.Instance.GetDetails(WorkShopParent.Date, WorkShopParent.CongressId);
+            var workShopSQLITE = BaseController<WorkShop, WorkShopsController>.Instance.GetWorkShopsOfDay(WorkShopParent.Date, WorkShopParent.CongressId);
 
             List<WorkShopDetail> valuesSQLITE = new List<WorkShopDetail>();
 
@@ -396,11 +396,11 @@ namespace ValtaRa.ViewModels
         {
             // A day can hold several workshops (the calendar groups them): each one is synced.
             var changed = false;
-            foreach (var dayWorkShop in BaseController<WorkShop, WorkShopsController>.Instance.GetDetails(WorkShopParent.Date, WorkShopParent.CongressId))
+            foreach (var dayWorkShop in BaseController<WorkShop, WorkShopsController>.Instance.GetWorkShopsOfDay(WorkShopParent.Date, WorkShopParent.CongressId))
                 changed = await UpdateLocalStore(dayWorkShop) || changed;
             if (changed)
             {
-                var workShop = BaseController<WorkShop, WorkShopsController>.Instance.GetDetails(WorkShopParent.Date, WorkShopParent.CongressId);
+                var workShop = BaseController<WorkShop, WorkShopsController>.Instance.GetWorkShopsOfDay(WorkShopParent.Date, WorkShopParent.CongressId);
 
                 List<WorkShopDetail> values = new List<WorkShopDetail>();
 
@@ -542,7 +542,7 @@ namespace ValtaRa.ViewModels
         {
             // The command is created on first use and can run only while IsBusy is false; callers
             // must call ChangeCanExecute after changing IsBusy.
-            get { return UpdateNewsCommand ?? (UpdateNewsCommand = new Command(ExecuteGetLatestCommand, () => { return !IsBusy; })); }
+            get { return UpdateItemsCommand ?? (UpdateItemsCommand = new Command(ExecuteGetLatestCommand, () => { return !IsBusy; })); }
         }
 
         async void ExecuteGetLatestCommand()

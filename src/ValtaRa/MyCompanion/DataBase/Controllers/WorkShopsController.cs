@@ -108,7 +108,7 @@ namespace MyCompanion.DataBase.Controllers
         /// The congress filter is applied in the database; the Date filter runs in memory after
         /// ToList.
         /// </summary>
-        public ObservableCollection<WorkShop> GetDetails(int date, int idwsCongress)
+        public ObservableCollection<WorkShop> GetWorkShopsOfDay(int date, int idwsCongress)
         {
             return new ObservableCollection<WorkShop>(database.Table<WorkShop>().Where(e => e.CongressId == idwsCongress).ToList().Where(c=>c.Date==date));
         }
